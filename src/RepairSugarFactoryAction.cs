@@ -1,0 +1,13 @@
+using UnityEngine;
+
+/// <summary>
+/// Repair keeps one key no matter what level the building is.
+/// </summary>
+public class RepairSugarFactoryAction : RepairBuildingAction
+{
+    public override string Key => "act_repair_sugar_factory01";
+
+    public override string IconName => "icon_upgrade";
+
+    public override string ObjectName => "sugar_factory";
+}

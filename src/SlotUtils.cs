@@ -1,0 +1,28 @@
+using UnityEngine;
+
+public static class SlotUtils
+{   
+    /// <summary>
+    /// Tiers cost 9, 12, 15, 18 and 21 points, with at most five. Each adds 5%: a value of 25 gives
+    /// 1.10, 75 or more gives 1.25.
+    /// </summary>
+    public static float GetSlotPrizeValue(SlotPrizeType prizeType)
+    {
+        int x = 0;
+        int prizeValue = GlobalSingletonBehaviour<UserData>.I.GetSlotPrizeValue(prizeType);
+		while(prizeValue > 0)
+		{
+			if(x >= 5)
+				break;
+
+			if(prizeValue < (x + 3) * 3)
+				break;
+
+			prizeValue -= (x + 3) * 3;
+			x++;
+		}
+
+        return (x * 5 + 100) * 1f / 100;
+    }
+
+}
