@@ -1,7 +1,5 @@
 using System.Collections.Generic;
 using System.Linq;
-using Logic;
-using Managers;
 using UnityEngine;
 using UnityEngine.Serialization;
 

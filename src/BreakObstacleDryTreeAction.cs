@@ -12,5 +12,5 @@ public class BreakObstacleDryTreeAction : BreakObstacleAction
 
     public override string ObjectName => "obst_dry_tree";
 
-    public override Worker.ActionStages WorkerActionStage => Worker.ActionStages.Cut;
+    public override BaseWorker.ActionStages ActionStage => BaseWorker.ActionStages.Cut;
 }

@@ -31,8 +31,8 @@ public class CheeseFactoryObject : ProductionBuildingObject
 			BuildingObject = this,
 			MaxLevel = ((buildObjectAction == null) ? Upgrade : buildObjectAction.MaxLevel)
 		};
-		// Each of levels 1 to 4 gets its own work action, so the list always gains six entries.
-		objectActions.AddRange(new BaseObjectAction[6]
+		// Each of levels 1 to 4 gets its own work action, so the list always gains seven entries.
+		objectActions.AddRange(new BaseObjectAction[7]
 		{
 			UpgradeBuildingAction,
 			new WorkCheeseFactoryAction

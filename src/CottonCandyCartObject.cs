@@ -52,7 +52,7 @@ public class CottonCandyCartObject : ProductionBuildingObject
 	/// <summary>
 	/// Only work actions start the sound and the animation; any other action leaves the cart still.
 	/// </summary>
-	protected override void UseBegin(BaseObjectAction action)
+	protected override void OnUseBegin(BaseObjectAction action)
 	{
 		if (action is WorkBuildingAction)
 		{
@@ -63,9 +63,9 @@ public class CottonCandyCartObject : ProductionBuildingObject
 	}
 
 	/// <summary>
-	/// Resets the same "Works" flag that UseBegin set, so the animation stops once production ends.
+	/// Resets the same "Works" flag that OnUseBegin set, so the animation stops once production ends.
 	/// </summary>
-	protected override void UseEnd(BaseObjectAction action)
+	protected override void OnUseEnd(BaseObjectAction action)
 	{
 		if (action is WorkBuildingAction)
 		{

@@ -49,7 +49,7 @@ public class GiftFactoryObject : ProductionBuildingObject
 	/// <summary>
 	/// Non-work actions such as upgrade or repair play no sound and leave the bow knot still.
 	/// </summary>
-	protected override void UseBegin(BaseObjectAction action)
+	protected override void OnUseBegin(BaseObjectAction action)
 	{
 		if (action is WorkBuildingAction)
 		{
@@ -62,7 +62,7 @@ public class GiftFactoryObject : ProductionBuildingObject
 	/// <summary>
 	/// Clears the "Works" flag so the bow knot returns to idle when a work action ends.
 	/// </summary>
-	protected override void UseEnd(BaseObjectAction action)
+	protected override void OnUseEnd(BaseObjectAction action)
 	{
 		if (action is WorkBuildingAction)
 		{

@@ -56,7 +56,7 @@ public class JuicerObject : ProductionBuildingObject
 	/// All three animators share the "Works" parameter, so any added animator needs it set here as
 	/// well.
 	/// </summary>
-	protected override void UseBegin(BaseObjectAction action)
+	protected override void OnUseBegin(BaseObjectAction action)
 	{
 		if (action is WorkBuildingAction)
 		{
@@ -69,10 +69,10 @@ public class JuicerObject : ProductionBuildingObject
 	}
 
 	/// <summary>
-	/// Each animator switched on in UseBegin must be switched off here, or it keeps looping after
+	/// Each animator switched on in OnUseBegin must be switched off here, or it keeps looping after
 	/// work ends.
 	/// </summary>
-	protected override void UseEnd(BaseObjectAction action)
+	protected override void OnUseEnd(BaseObjectAction action)
 	{
 		if (action is WorkBuildingAction)
 		{

@@ -44,7 +44,7 @@ public class SquirrelHouseObject : ProductionBuildingObject
 	/// <summary>
 	/// Only work actions start the sound and both animators; other actions leave them untouched.
 	/// </summary>
-	protected override void UseBegin(BaseObjectAction action)
+	protected override void OnUseBegin(BaseObjectAction action)
 	{
 		if (action is WorkBuildingAction)
 		{
@@ -58,7 +58,7 @@ public class SquirrelHouseObject : ProductionBuildingObject
 	/// Both animators are reset here, so every work start must be paired with this call to stop the
 	/// animation.
 	/// </summary>
-	protected override void UseEnd(BaseObjectAction action)
+	protected override void OnUseEnd(BaseObjectAction action)
 	{
 		if (action is WorkBuildingAction)
 		{

@@ -42,7 +42,7 @@ public class SugarFactoryObject : ProductionBuildingObject
 	/// <summary>
 	/// Only a work action plays the factory sound and runs the conveyor.
 	/// </summary>
-	protected override void UseBegin(BaseObjectAction action)
+	protected override void OnUseBegin(BaseObjectAction action)
 	{
 		if (action is WorkBuildingAction)
 		{
@@ -52,9 +52,9 @@ public class SugarFactoryObject : ProductionBuildingObject
 	}
 
 	/// <summary>
-	/// Clears the conveyor flag set in UseBegin for work actions.
+	/// Clears the conveyor flag set in OnUseBegin for work actions.
 	/// </summary>
-	protected override void UseEnd(BaseObjectAction action)
+	protected override void OnUseEnd(BaseObjectAction action)
 	{
 		if (action is WorkBuildingAction)
 		{

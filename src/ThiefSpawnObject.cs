@@ -7,7 +7,7 @@ public class ThiefSpawnObject : BaseInObject
 	/// <summary>
 	/// Yields once and does nothing, so using this object finishes after one frame.
 	/// </summary>
-	protected override IEnumerator Use(bool mainInGroup, BaseCharacter character, BaseObjectAction action)
+	protected override IEnumerator Use(BaseWorker worker, BaseObjectAction action)
 	{
 		yield return null;
 	}

@@ -1,4 +1,3 @@
-using Hyper;
 using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;

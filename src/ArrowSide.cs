@@ -1,0 +1,11 @@
+public enum ArrowSide
+{
+    Bot,
+    Left,
+    LeftBot,
+    LeftTop,
+    Right,
+    RightBot,
+    RightTop,
+    Top
+}

@@ -1,0 +1,4 @@
+public class CheatManager : GlobalSingletonBehaviour<CheatManager>
+{
+    public bool WorkerSpeedIsOn;
+}

@@ -1,0 +1,5 @@
+public interface IIdleProductionObject
+{
+    bool ShowInPanelActions { get; }
+    ObjectIdleProgress IdleProgress { get; }
+}

@@ -1,0 +1,4 @@
+public interface IStuckWithFullStorageObject
+{
+    bool StuckWithFullStorage { get; set; }
+}

@@ -1,0 +1,15 @@
+using UnityEngine;
+
+public class Notification
+{
+    public Component sender;
+    public string name;
+    public object data;
+
+    public Notification(Component sender, string name, object data = null)
+    {
+        this.sender = sender;
+        this.name = name;
+        this.data = data;
+    }
+}

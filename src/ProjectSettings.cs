@@ -1,0 +1,5 @@
+public class ProjectSettings : GlobalSingletonBehaviour<ProjectSettings>
+{
+    public bool isLORVOZA_Collector;
+    public bool isAllLevelsEnabled;
+}
