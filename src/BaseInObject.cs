@@ -1,6 +1,6 @@
-using System;
 using System.Collections;
 using System.Collections.Generic;
+using System.Linq;
 using UnityEngine;
 using UnityEngine.EventSystems;
 
@@ -18,6 +18,11 @@ public abstract class BaseInObject : MonoBehaviour, IPointerClickHandler, IPoint
     [SerializeField] private List<GameObject> workPoints = new List<GameObject>();
     [SerializeField] private GameObject checkmark;
     [SerializeField] private GameObject workbarPrefab;
+    [SerializeField] private GameObject useEffectPrefab;
+    [SerializeField] private GameObject oneShotUseEffectPrefab;
+    [SerializeField] private GameObject pickupEffectPrefab;
+    [SerializeField] private GameObject endUseEffectPrefab;
+    [SerializeField] private float effectLifetime = 1f;
 
     [SerializeField] protected Vector2 offsetWorkBar;
     [SerializeField] protected Sprite noPlaceForResourceWorkbarIcon;
@@ -52,6 +57,21 @@ public abstract class BaseInObject : MonoBehaviour, IPointerClickHandler, IPoint
     private HudBar workBar;
 
     /// <summary>
+    /// The job coroutine of the worker who leads the current job (the first one sent).
+    /// </summary>
+    private Coroutine leadUse;
+
+    /// <summary>
+    /// The looping use effect started by PlayUseEffect.
+    /// </summary>
+    private GameObject useEffect;
+
+    /// <summary>
+    /// True once the object has joined the level (registered and subscribed).
+    /// </summary>
+    private bool joined;
+
+    /// <summary>
     /// The config name, compared with BaseObjectAction.ObjectName.
     /// </summary>
     public string ObjectName => objectName;
@@ -65,7 +85,10 @@ public abstract class BaseInObject : MonoBehaviour, IPointerClickHandler, IPoint
 
     protected List<GameObject> WorkPoints => workPoints;
 
-    protected ObjectTaskProgress TaskProgress => taskProgress;
+    /// <summary>
+    /// The current task, shown by the actions panel while the object is selected.
+    /// </summary>
+    public ObjectTaskProgress TaskProgress => taskProgress;
 
     /// <summary>
     /// The step of the work clock per frame; subclasses scale it with their bonuses.
@@ -75,7 +98,20 @@ public abstract class BaseInObject : MonoBehaviour, IPointerClickHandler, IPoint
     /// <summary>
     /// True when no node path reaches the object; it selects the red highlight.
     /// </summary>
-    protected bool PathBlocked => throw new NotImplementedException("issue 3: true when OverseerController finds no node path from the town hall to this object's Node");
+    protected bool PathBlocked
+    {
+        get
+        {
+            // Before the town hall stands there is nothing to walk from, so nothing counts as
+            // blocked.
+            BuildingObjectController townHall = LocalSingletonBehaviour<GameManager>.I.TownHallObjectBuildingController;
+            if (townHall == null || townHall.BaseBuildingObject == null)
+            {
+                return false;
+            }
+            return LocalSingletonBehaviour<OverseerController>.I.GetPathForCharacter(townHall.BaseBuildingObject.Node, Node) == null;
+        }
+    }
 
     /// <summary>
     /// The progress bar over the object, created hidden on first use under the world-UI canvas
@@ -96,44 +132,149 @@ public abstract class BaseInObject : MonoBehaviour, IPointerClickHandler, IPoint
         }
     }
 
+    /// <summary>
+    /// Base setup, run after the subclass filled ObjectActions (TradingPostObject runs it again
+    /// after replacing its list).
+    /// </summary>
     protected virtual void Awake()
     {
-        throw new NotImplementedException("issue 3: base setup after the subclass filled ObjectActions: point each action's SelectableObject at this object, register the object with GameManager (SimpleObjects for non-buildings) and subscribe OnResourcesChanged to GameManager.OnResourcesChanged");
+        JoinLevel();
     }
 
+    /// <summary>
+    /// An object whose Awake skips the base setup (PuzzleObject) joins the level here; for the
+    /// others Awake has done it already.
+    /// </summary>
     public virtual void Start()
     {
-        throw new NotImplementedException("issue 3: take the grid node the object stands on (Node) once the level's nodes exist");
+        JoinLevel();
     }
 
     protected virtual void OnDestroy()
     {
-        throw new NotImplementedException("issue 3: undo Awake (unsubscribe from GameManager, leave its lists) and destroy the work bar");
+        StopUseEffect();
+        if (workBar != null)
+        {
+            Destroy(workBar.gameObject);
+        }
+
+        if (!joined)
+        {
+            return;
+        }
+        joined = false;
+
+        if (LocalSingletonBehaviour<GameManager>.Inited)
+        {
+            LocalSingletonBehaviour<GameManager>.I.OnResourcesChanged -= OnResourcesChanged;
+            LocalSingletonBehaviour<GameManager>.I.SimpleObjects.Remove(this);
+        }
+
+        // A selected object that goes leaves nothing selected.
+        if (LocalSingletonBehaviour<InteractObjectController>.Inited && IsSelected)
+        {
+            LocalSingletonBehaviour<InteractObjectController>.I.SelectObject(null);
+        }
+    }
+
+    /// <summary>
+    /// Takes the node the object stands on, points the object's actions at it, registers it with
+    /// GameManager (buildings and building places go through their BuildingObjectController) and
+    /// subscribes it to the stock changes. Running it again only points new actions.
+    /// </summary>
+    private void JoinLevel()
+    {
+        if (Node == null)
+        {
+            Node = LocalSingletonBehaviour<OverseerController>.I.GetNearestNode(transform.position);
+        }
+
+        ISelectableObject selectable = this as ISelectableObject;
+        if (selectable != null && selectable.ObjectActions != null)
+        {
+            foreach (BaseObjectAction action in selectable.ObjectActions)
+            {
+                action.SelectableObject = selectable;
+            }
+        }
+
+        if (joined)
+        {
+            return;
+        }
+        joined = true;
+
+        if (!(this is BuildingObject) && !(this is BuildingPlace))
+        {
+            LocalSingletonBehaviour<GameManager>.I.SimpleObjects.Add(this);
+        }
+        LocalSingletonBehaviour<GameManager>.I.OnResourcesChanged += OnResourcesChanged;
+    }
+
+    private bool IsSelected
+    {
+        get
+        {
+            ISelectableObject selected = LocalSingletonBehaviour<InteractObjectController>.I.SelectedObject;
+            return selected != null && ReferenceEquals(selected, this);
+        }
     }
 
     public virtual void OnPointerClick(PointerEventData eventData)
     {
-        throw new NotImplementedException("issue 3: unless GamePlayBlockController blocks this object, select it through InteractObjectController");
+        if (LocalSingletonBehaviour<GamePlayBlockController>.I.ObjectBlocked(this) || !Clickable)
+        {
+            return;
+        }
+
+        ISelectableObject selectable = this as ISelectableObject;
+        if (selectable != null && selectable.CanSelect)
+        {
+            LocalSingletonBehaviour<InteractObjectController>.I.SelectObject(selectable);
+        }
     }
 
     public virtual void OnPointerEnter(PointerEventData eventData)
     {
-        throw new NotImplementedException("issue 3: show the hover highlight unless the object is blocked");
+        if (LocalSingletonBehaviour<GamePlayBlockController>.I.ObjectBlocked(this) || !Clickable)
+        {
+            return;
+        }
+
+        ISelectableObject selectable = this as ISelectableObject;
+        if (selectable != null && selectable.CanSelect && !IsSelected)
+        {
+            selectable.SetHighlight(true);
+        }
     }
 
     public virtual void OnPointerExit(PointerEventData eventData)
     {
-        throw new NotImplementedException("issue 3: hide the hover highlight unless the object is selected");
+        ISelectableObject selectable = this as ISelectableObject;
+        if (selectable != null && !IsSelected)
+        {
+            selectable.SetHighlight(false);
+        }
     }
 
+    /// <summary>
+    /// Stock changes come with every worker stage change too, e.g. when a cleared obstacle opens
+    /// a path: the selected object's highlight turns from red to green.
+    /// </summary>
     protected virtual void OnResourcesChanged(List<Resource> resources)
     {
-        throw new NotImplementedException("issue 3: refresh what depends on the player's stock when GameManager raises OnResourcesChanged");
+        if (IsSelected)
+        {
+            (this as ISelectableObject).SetHighlight(true);
+        }
     }
 
+    /// <summary>
+    /// An object that takes no clicks, or is not in the scene, takes no workers.
+    /// </summary>
     public virtual bool CanBeUsed()
     {
-        throw new NotImplementedException("issue 3: whether workers can be sent to use this object now");
+        return Clickable && gameObject.activeInHierarchy;
     }
 
     /// <summary>
@@ -151,11 +292,19 @@ public abstract class BaseInObject : MonoBehaviour, IPointerClickHandler, IPoint
     }
 
     /// <summary>
-    /// Runs the job on this object, so the worker can yield on it until the job is done.
+    /// Runs the job on this object for the worker, who yields on it until the job is done. The
+    /// workers are kept in the order they arrive, so the first one leads the job.
     /// </summary>
     public Coroutine UseObject(BaseWorker worker, BaseObjectAction action)
     {
-        return StartCoroutine(Use(worker, action));
+        SendedWorkers.Add(worker);
+        bool leads = SendedWorkers.Count == 1;
+        Coroutine use = StartCoroutine(Use(worker, action));
+        if (leads)
+        {
+            leadUse = use;
+        }
+        return use;
     }
 
     /// <summary>
@@ -163,9 +312,65 @@ public abstract class BaseInObject : MonoBehaviour, IPointerClickHandler, IPoint
     /// </summary>
     protected abstract IEnumerator Use(BaseWorker worker, BaseObjectAction action);
 
+    /// <summary>
+    /// Cancelling a job stuck on full storage sends its workers home empty; breaking a building
+    /// turns its slot's rebuild on (the panel then offers the place's build actions and the
+    /// cancel); cancelling the rebuild turns it off.
+    /// </summary>
     public virtual void HandleNoWorkersAction(BaseObjectAction action)
     {
-        throw new NotImplementedException("issue 3: apply an action that needs no workers (e.g. CancelFullStorageAction, CancelRebuildAction) on this object");
+        if (action is CancelFullStorageAction)
+        {
+            IStuckWithFullStorageObject stuckObject = this as IStuckWithFullStorageObject;
+            if (stuckObject != null && stuckObject.StuckWithFullStorage)
+            {
+                CancelStuckJob(stuckObject);
+            }
+        }
+        else if (action is CancelRebuildAction)
+        {
+            (action as CancelRebuildAction).Rebuild = false;
+        }
+        else if (action is BreakBuildingAction)
+        {
+            BuildingObject building = this as BuildingObject;
+            if (building != null && building.BuildingObjectController != null && building.BuildingObjectController.BuildingPlace != null)
+            {
+                foreach (CancelRebuildAction cancelRebuildAction in building.BuildingObjectController.BuildingPlace.ObjectActions.OfType<CancelRebuildAction>())
+                {
+                    cancelRebuildAction.Rebuild = true;
+                }
+            }
+        }
+    }
+
+    /// <summary>
+    /// Ends the job that waits for room in the storage: its goods are dropped, the workers go
+    /// home empty and the object is free for a new job.
+    /// </summary>
+    private void CancelStuckJob(IStuckWithFullStorageObject stuckObject)
+    {
+        if (leadUse != null)
+        {
+            StopCoroutine(leadUse);
+            leadUse = null;
+        }
+        stuckObject.StuckWithFullStorage = false;
+        WorkBar.gameObject.SetActive(false);
+
+        foreach (BaseWorker worker in SendedWorkers.ToList())
+        {
+            worker.CancelWork();
+        }
+        WaitingWorkers = 0;
+        SendedWorkers.Clear();
+
+        if (taskProgress != null)
+        {
+            OnUseEnd(taskProgress.Action);
+        }
+        taskProgress = null;
+        LocalSingletonBehaviour<GameGUIManager>.I.DoObjectProgress(this);
     }
 
     /// <summary>
@@ -245,28 +450,80 @@ public abstract class BaseInObject : MonoBehaviour, IPointerClickHandler, IPoint
         }
     }
 
-    public void PlayOneShotUseEffect(Vector3 effectPosition, Vector3 workerPosition, bool flag)
+    /// <summary>
+    /// The hit effect of a worker's animation event; with turnToWorker it faces the worker.
+    /// </summary>
+    public void PlayOneShotUseEffect(Vector3 effectPosition, Vector3 workerPosition, bool turnToWorker)
     {
-        throw new NotImplementedException("issue 3: play the one-shot hit effect of a worker's animation event at effectPosition, turned towards the worker");
+        GameObject effect = PlayEffect(oneShotUseEffectPrefab, effectPosition);
+        if (effect != null && turnToWorker)
+        {
+            TurnTowards(effect, effectPosition, workerPosition);
+        }
     }
 
+    /// <summary>
+    /// The effect of a worker taking goods.
+    /// </summary>
     public void PlayPickupEffect(Vector3 position)
     {
-        throw new NotImplementedException("issue 3: play the pickup effect at position when a worker takes goods");
+        PlayEffect(pickupEffectPrefab, position);
     }
 
+    /// <summary>
+    /// Starts the looping effect of the action (digging), facing the worker; it runs until
+    /// StopUseEffect.
+    /// </summary>
     public void PlayUseEffect(BaseObjectAction action, Vector3 effectPosition, Vector3 workerPosition)
     {
-        throw new NotImplementedException("issue 3: start the looping use effect of the action (digging) at effectPosition");
+        StopUseEffect();
+        if (useEffectPrefab != null)
+        {
+            useEffect = Instantiate(useEffectPrefab, effectPosition, Quaternion.identity);
+            TurnTowards(useEffect, effectPosition, workerPosition);
+        }
     }
 
     public void StopUseEffect()
     {
-        throw new NotImplementedException("issue 3: stop the looping use effect started by PlayUseEffect");
+        if (useEffect != null)
+        {
+            Destroy(useEffect);
+        }
+        useEffect = null;
     }
 
+    /// <summary>
+    /// The end-of-job effect at the position saved before the job ended (the object may be gone
+    /// by then).
+    /// </summary>
     protected void PlayOnEndUse(Vector3 position)
     {
-        throw new NotImplementedException("issue 3: play the end-of-job effect at the position saved before the job ended");
+        PlayEffect(endUseEffectPrefab, position);
+    }
+
+    /// <summary>
+    /// A copy of the effect template at the position, destroyed after effectLifetime; null when
+    /// the object has no such effect.
+    /// </summary>
+    private GameObject PlayEffect(GameObject effectPrefab, Vector3 position)
+    {
+        if (effectPrefab == null)
+        {
+            return null;
+        }
+        GameObject effect = Instantiate(effectPrefab, position, Quaternion.identity);
+        Destroy(effect, effectLifetime);
+        return effect;
+    }
+
+    /// <summary>
+    /// Mirrors the effect when the worker stands to its left.
+    /// </summary>
+    private static void TurnTowards(GameObject effect, Vector3 effectPosition, Vector3 workerPosition)
+    {
+        Vector3 scale = effect.transform.localScale;
+        scale.x = Mathf.Abs(scale.x) * (workerPosition.x < effectPosition.x ? -1f : 1f);
+        effect.transform.localScale = scale;
     }
 }

@@ -1,16 +1,23 @@
+using System;
 using System.Collections.Generic;
 using UnityEngine;
+using UnityEngine.EventSystems;
 
 /// <summary>
 /// A UI control that GamePlayBlockController can lock; it registers itself with the controller
 /// while it exists.
 /// </summary>
-public class GamePlayBlockItemUI : MonoBehaviour
+public class GamePlayBlockItemUI : MonoBehaviour, IPointerClickHandler
 {
     [SerializeField] private List<GamePlayBlockItemUITypes> types = new List<GamePlayBlockItemUITypes>();
     [SerializeField] private GameObject blocker;
 
     private bool blocked;
+
+    /// <summary>
+    /// Raised when the control is clicked while it is not locked.
+    /// </summary>
+    public event Action OnClick;
 
     /// <summary>
     /// Locks or unlocks the control; the blocker shows while it is locked.
@@ -37,6 +44,14 @@ public class GamePlayBlockItemUI : MonoBehaviour
     /// The name that the "name" filter of the block rules matches.
     /// </summary>
     public string Name => gameObject.name;
+
+    public void OnPointerClick(PointerEventData eventData)
+    {
+        if (!Blocked)
+        {
+            OnClick?.Invoke();
+        }
+    }
 
     private void Start()
     {

@@ -19,6 +19,56 @@ public class GameResourceManager : LocalSingletonBehaviour<GameResourceManager>
     public int AdditionalWorkers;
 
     /// <summary>
+    /// The storage room: the town hall's Capacity plus the Capacity of each barn.
+    /// </summary>
+    public int Capacity
+    {
+        get
+        {
+            int capacity = 0;
+            BuildingObjectController townHallController = LocalSingletonBehaviour<GameManager>.I.TownHallObjectBuildingController;
+            if (townHallController != null && townHallController.BaseBuildingObject is TownHallObject townHall)
+            {
+                capacity += townHall.Capacity;
+            }
+            foreach (BarnObject barn in LocalSingletonBehaviour<GameManager>.I.BarnObjects)
+            {
+                // A barn replaced by its next level is destroyed (Unity null) until it leaves
+                // the list.
+                if (barn != null)
+                {
+                    capacity += barn.Capacity;
+                }
+            }
+            return capacity;
+        }
+    }
+
+    /// <summary>
+    /// The goods in stock that take room in the storage.
+    /// </summary>
+    public int StoredCount => GetStoredCount(Resources);
+
+    /// <summary>
+    /// The cells of the trading posts: how many kinds of goods a sale may hold.
+    /// </summary>
+    public int Cells
+    {
+        get
+        {
+            int cells = 0;
+            foreach (TradingPostObject tradingPost in LocalSingletonBehaviour<GameManager>.I.TradingPostObjects)
+            {
+                if (tradingPost != null)
+                {
+                    cells += tradingPost.Cells;
+                }
+            }
+            return cells;
+        }
+    }
+
+    /// <summary>
     /// The amount of one type in a list, summed over all its stacks.
     /// </summary>
     public int GetCountResource(Resource.Types type, List<Resource> resources)
@@ -39,7 +89,8 @@ public class GameResourceManager : LocalSingletonBehaviour<GameResourceManager>
     /// </summary>
     public bool CanAddResources(List<Resource> resources)
     {
-        throw new NotImplementedException("issue 3: whether the stock plus the resources (service resources aside) stays within the capacity of the barns");
+        int incoming = GetStoredCount(resources);
+        return incoming == 0 || StoredCount + incoming <= Capacity;
     }
 
     /// <summary>
@@ -47,7 +98,7 @@ public class GameResourceManager : LocalSingletonBehaviour<GameResourceManager>
     /// </summary>
     public int GetCostOfResourceUnit(Resource resource)
     {
-        throw new NotImplementedException("issue 3: return the configured coin price of one unit of the resource's type, 0 when it has none");
+        return ConfigManager.Instance.GetResourcePrice(resource.Type);
     }
 
     /// <summary>
@@ -68,6 +119,27 @@ public class GameResourceManager : LocalSingletonBehaviour<GameResourceManager>
     /// </summary>
     public bool IsRawResource(Resource.Types type)
     {
-        throw new NotImplementedException("issue 3: whether the type is a sellable raw resource (a good with a price, not a service resource)");
+        return ConfigManager.Instance.IsRawResource(type);
+    }
+
+    /// <summary>
+    /// Whether the type takes room in the storage (coins and service resources do not).
+    /// </summary>
+    public bool IsStoredResource(Resource.Types type)
+    {
+        return ConfigManager.Instance.IsStoredResource(type);
+    }
+
+    private int GetStoredCount(List<Resource> resources)
+    {
+        int count = 0;
+        foreach (Resource resource in resources)
+        {
+            if (IsStoredResource(resource.Type))
+            {
+                count += resource.Count;
+            }
+        }
+        return count;
     }
 }

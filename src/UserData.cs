@@ -60,6 +60,23 @@ public class UserData : GlobalSingletonBehaviour<UserData>
         Save();
     }
 
+    public int GetAwardProgress(string awardKey)
+    {
+        return Data.AwardProgress.TryGetValue(awardKey, out var progress) ? progress : 0;
+    }
+
+    public int GetAwardLevel(string awardKey)
+    {
+        return Data.AwardLevels.TryGetValue(awardKey, out var level) ? level : 0;
+    }
+
+    public void SetAward(string awardKey, int progress, int level)
+    {
+        Data.AwardProgress[awardKey] = progress;
+        Data.AwardLevels[awardKey] = level;
+        Save();
+    }
+
     private void Save()
     {
         Directory.CreateDirectory(SaveFolder);

@@ -72,6 +72,11 @@ namespace UnityEngine
             return Components.OfType<T>().Where(c => (c as Object)).ToArray();
         }
 
+        public Component GetComponent(Type type)
+        {
+            return Components.FirstOrDefault(c => c && type.IsInstanceOfType(c));
+        }
+
         public T GetComponentInChildren<T>(bool includeInactive = false)
         {
             return GetComponentsInChildren<T>(includeInactive).FirstOrDefault();
