@@ -124,7 +124,8 @@ namespace UnityEngine
         }
 
         /// <summary>
-        /// One line for an object: its name, position and what its components show.
+        /// One line for an object: its name, position and what its components show (a colour only
+        /// when it is not white).
         /// </summary>
         public static string Describe(GameObject go)
         {
@@ -135,11 +136,11 @@ namespace UnityEngine
                 {
                     continue;
                 }
-                foreach (var member in new[] { "text", "sprite", "fillAmount" })
+                foreach (var member in new[] { "text", "sprite", "fillAmount", "color" })
                 {
                     var property = component.GetType().GetField(member) as System.Reflection.MemberInfo ?? component.GetType().GetProperty(member);
                     var value = property is System.Reflection.FieldInfo f ? f.GetValue(component) : (property as System.Reflection.PropertyInfo)?.GetValue(component);
-                    if (value is Object o ? o : value != null && !(value is float fill && fill >= 1f))
+                    if (value is Object o ? o : value != null && !(value is float fill && fill >= 1f) && !(value is Color color && color == Color.white))
                     {
                         line.Append($" {member}=\"{value}\"");
                     }
