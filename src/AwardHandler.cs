@@ -27,7 +27,7 @@ public class AwardHandler : GlobalSingletonBehaviour<AwardHandler>
         {
             var windows = LocalSingletonBehaviour<RENDATIA_WindowManager>.I;
             windows.GetWindow("PanelGameAward").GetComponent<PanelGameAward>().Init(
-                $"{awardKey} {level}", GlobalSingletonBehaviour<ResourceManager>.I.GetAwardIcon($"{awardKey}_{level}"));
+                $"New award: {awardKey}, level {level}", GlobalSingletonBehaviour<ResourceManager>.I.GetAwardIcon($"{awardKey}_{level}"));
             windows.OpenWindow(moveOption: "PanelGameAward");
         }
     }

@@ -127,7 +127,8 @@ public class BuildingObjectController : MonoBehaviour
 
     /// <summary>
     /// Replaces the slot's building by a new copy of the template at the level, where the old
-    /// building (or the place) stood; it is selected if the old building or the place was.
+    /// building (or the place) stood, named after the slot; it is selected if the old building or
+    /// the place was.
     /// </summary>
     private BuildingObject PutBuilding(BuildingObject prefab, int level)
     {
@@ -139,6 +140,8 @@ public class BuildingObjectController : MonoBehaviour
         RemoveBuilding();
 
         BuildingObject building = Instantiate(prefab, position, Quaternion.identity, transform);
+        // The copy keeps the slot's name, as the building placed on it in the scene has.
+        building.name = name;
         building.Upgrade = level;
         TakeBuilding(building);
         building.SetActions(CopyBuildActions());

@@ -158,8 +158,9 @@ public class ConfigManager
     /// levels.csv: level, kind, name, value, extra. The kinds: resources (value: the start stock),
     /// workers and additional_workers (value: a count), task (name: the task key, value: the
     /// count), building_task (name: the building, value: its level), slot (name: the slot,
-    /// value: its level at start, extra: the offered buildings as "name:maxLevel ...") and
-    /// obstacle (name: the obstacle, value: its cost in goods, extra: its yield).
+    /// value: its level at start, extra: the offered buildings as "name:maxLevel ..."), obstacle
+    /// (name: the obstacle, value: its cost in goods, extra: its yield) and market (name: the
+    /// market's slot, value: what one trade takes, extra: what it gives; one row per trade).
     /// </summary>
     private void LoadLevels()
     {
@@ -208,6 +209,18 @@ public class ConfigManager
                         NeedResources = ParseResources(value),
                         GiveResources = ParseResources(extra)
                     };
+                    break;
+                case "market":
+                    if (!levelData.MarketTrades.TryGetValue(name, out List<PlayerAction> trades))
+                    {
+                        trades = new List<PlayerAction>();
+                        levelData.MarketTrades.Add(name, trades);
+                    }
+                    trades.Add(new PlayerAction
+                    {
+                        NeedResources = ParseResources(value),
+                        GiveResources = ParseResources(extra)
+                    });
                     break;
                 default:
                     throw new FormatException($"Unknown kind \"{kind}\" in row {row + 1} of Data/levels.csv");

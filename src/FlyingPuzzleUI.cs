@@ -1,4 +1,3 @@
-using System;
 using System.Collections;
 using UnityEngine;
 
@@ -9,11 +8,16 @@ using UnityEngine;
 public class FlyingPuzzleUI : MonoBehaviour
 {
     /// <summary>
-    /// Flies the icon from one screen position to another at the given speed; a caller yields on
-    /// it until the icon has arrived.
+    /// Flies the icon from one screen position to another at the given speed (units per second),
+    /// one step per frame; a caller yields on it until the icon has arrived.
     /// </summary>
     public IEnumerator DoFly(float speed, Vector3 from, Vector3 to)
     {
-        throw new NotImplementedException("issue 6: move the icon from 'from' to 'to' at speed units per second, one step per frame, and end on arrival");
+        transform.position = from;
+        while (transform.position != to)
+        {
+            yield return null;
+            transform.position = Vector3.MoveTowards(transform.position, to, speed * Time.deltaTime);
+        }
     }
 }

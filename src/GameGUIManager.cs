@@ -76,13 +76,22 @@ public class GameGUIManager : LocalSingletonBehaviour<GameGUIManager>
     }
 
     /// <summary>
-    /// Refreshes the progress UI of the object.
+    /// Refreshes the progress UI of the object. When the selected object's job has ended, its
+    /// actions are shown anew too, as the job changes which of them show (a harvested field with
+    /// no water left offers buying water).
     /// </summary>
     public void DoObjectProgress(BaseInObject obj)
     {
         if (obj != null && ReferenceEquals(obj, LocalSingletonBehaviour<InteractObjectController>.I.SelectedObject))
         {
-            ShowProgress(obj);
+            if (obj.TaskProgress == null)
+            {
+                ShowActions(obj as ISelectableObject);
+            }
+            else
+            {
+                ShowProgress(obj);
+            }
         }
     }
 

@@ -127,6 +127,10 @@ public class GameManager : LocalSingletonBehaviour<GameManager>
                 controller.BaseBuildingObject.Upgrade = slot.Level;
             }
             controller.SetActions(CreateBuildActions(slot));
+            if (controller.BaseBuildingObject is MarketObject market)
+            {
+                SetMarketTrades(market, levelData.GetMarketTrades(controller.gameObject.name));
+            }
         }
 
         foreach (ObstacleObject obstacle in SimpleObjects.OfType<ObstacleObject>())
@@ -140,6 +144,22 @@ public class GameManager : LocalSingletonBehaviour<GameManager>
 
         GameInited = true;
         DoResourcesChanged();
+        StartCoroutine(LaunchTutorial());
+    }
+
+    /// <summary>
+    /// Launches the level's tutorial, if the scene has one, a frame after the level is set up:
+    /// by then every object of the scene has started (the UI controls register with
+    /// GamePlayBlockController in their Start), so the tutorial finds what it looks up.
+    /// </summary>
+    private System.Collections.IEnumerator LaunchTutorial()
+    {
+        yield return null;
+        BaseTutorial tutorial = FindObjectOfType<BaseTutorial>();
+        if (tutorial != null)
+        {
+            tutorial.Launch();
+        }
     }
 
     /// <summary>
@@ -272,9 +292,18 @@ public class GameManager : LocalSingletonBehaviour<GameManager>
         DoResourcesChanged();
     }
 
+    /// <summary>
+    /// A cleared object leaves the level's objects and the selection; the bridge stays on the
+    /// map, repaired, and takes no more clicks.
+    /// </summary>
     public void HandleSuccessDestroyObject(BaseInObject obj)
     {
         SimpleObjects.Remove(obj);
+        InteractObjectController interact = LocalSingletonBehaviour<InteractObjectController>.I;
+        if (interact.SelectedObject != null && ReferenceEquals(interact.SelectedObject, obj))
+        {
+            interact.SelectObject(null);
+        }
         OnObjectSuccessDestroy?.Invoke(obj);
     }
 
@@ -365,6 +394,24 @@ public class GameManager : LocalSingletonBehaviour<GameManager>
             }
         }
         throw new InvalidOperationException($"No build action class for \"{objectName}\"");
+    }
+
+    /// <summary>
+    /// One work action per trade of the level's data, ahead of the market's other actions.
+    /// </summary>
+    private void SetMarketTrades(MarketObject market, List<PlayerAction> trades)
+    {
+        List<BaseObjectAction> tradeActions = new List<BaseObjectAction>();
+        foreach (PlayerAction trade in trades)
+        {
+            tradeActions.Add(new WorkMarketAction
+            {
+                BuildingObject = market,
+                ResourcesToNeedTrade = ObjectCopier.Clone(trade.NeedResources),
+                ResourcesToGiveTrade = ObjectCopier.Clone(trade.GiveResources)
+            });
+        }
+        market.ObjectActions.InsertRange(0, tradeActions);
     }
 
     /// <summary>

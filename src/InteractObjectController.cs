@@ -106,8 +106,17 @@ public class InteractObjectController : LocalSingletonBehaviour<InteractObjectCo
         }
     }
 
+    /// <summary>
+    /// A click on empty ground deselects, unless the catcher's UI item is blocked (a tutorial
+    /// keeps the selection).
+    /// </summary>
     private void OnClickVoid()
     {
+        GamePlayBlockItemUI item = voidHightlightChecker.GetComponent<GamePlayBlockItemUI>();
+        if (item != null && item.Blocked)
+        {
+            return;
+        }
         SelectObject(null);
     }
 

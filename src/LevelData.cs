@@ -32,6 +32,12 @@ public class LevelData
     public Dictionary<string, PlayerAction> Obstacles = new Dictionary<string, PlayerAction>();
 
     /// <summary>
+    /// The trades of each market (NeedResources taken, GiveResources handed out), keyed by the
+    /// name of the market's slot.
+    /// </summary>
+    public Dictionary<string, List<PlayerAction>> MarketTrades = new Dictionary<string, List<PlayerAction>>();
+
+    /// <summary>
     /// The settings of the slot with this name. A copy named like "wheat_field_2" or
     /// "wheat_field (2)" with no row of its own takes the row of "wheat_field".
     /// </summary>
@@ -52,6 +58,15 @@ public class LevelData
     public PlayerAction GetObstacle(string obstacleName)
     {
         return Find(Obstacles, obstacleName);
+    }
+
+    /// <summary>
+    /// The trades of the market on the slot with this name (copies named as in GetSlot share the
+    /// rows); empty when the level sets none.
+    /// </summary>
+    public List<PlayerAction> GetMarketTrades(string slotName)
+    {
+        return Find(MarketTrades, slotName) ?? new List<PlayerAction>();
     }
 
     private static T Find<T>(Dictionary<string, T> rows, string name) where T : class

@@ -1,4 +1,6 @@
 using System;
+using System.Collections.Generic;
+using System.IO;
 
 /// <summary>
 /// The texts of the game in the current language.
@@ -6,10 +8,39 @@ using System;
 public static class LocalizationManager
 {
     /// <summary>
+    /// The texts by key, read from Data/strings.csv (columns key,text) on first use.
+    /// </summary>
+    private static Dictionary<string, string> strings;
+
+    /// <summary>
     /// The localized text of the key, e.g. "hint_1_1".
     /// </summary>
     public static string GetLocalizedString(string key)
     {
-        throw new NotImplementedException("issue 5: return the text of the key in the current language, loaded from the game's data");
+        if (strings == null)
+        {
+            strings = Load();
+        }
+        if (!strings.TryGetValue(key, out string text))
+        {
+            throw new KeyNotFoundException($"No text \"{key}\" in Data/strings.csv");
+        }
+        return text;
+    }
+
+    private static Dictionary<string, string> Load()
+    {
+        string[,] grid = CsvParser.SplitCsvGrid(File.ReadAllText(Path.Combine(AppContext.BaseDirectory, "Data", "strings.csv")));
+        Dictionary<string, string> texts = new Dictionary<string, string>();
+        // Row 0 is the header.
+        for (int row = 1; row < grid.GetLength(1); row++)
+        {
+            string key = (grid[0, row] ?? string.Empty).Trim();
+            if (key.Length > 0)
+            {
+                texts[key] = (grid[1, row] ?? string.Empty).Trim();
+            }
+        }
+        return texts;
     }
 }

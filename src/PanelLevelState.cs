@@ -1,5 +1,5 @@
-using System;
 using UnityEngine;
+using UnityEngine.UI;
 
 /// <summary>
 /// The level-state panel; it shows, among the level's state, whether the level's puzzle piece was
@@ -8,7 +8,7 @@ using UnityEngine;
 public class PanelLevelState : MonoBehaviour
 {
     /// <summary>
-    /// The indicator a found puzzle piece flies to.
+    /// The indicator a found puzzle piece flies to; its Image shows whether the piece was found.
     /// </summary>
     public RectTransform PuzzleFoundedIndicator;
 
@@ -17,8 +17,22 @@ public class PanelLevelState : MonoBehaviour
     /// </summary>
     public RectTransform PuzzleFoundedEffect;
 
+    [SerializeField] private Sprite puzzleFoundedSprite;
+    [SerializeField] private Sprite puzzleNotFoundedSprite;
+
+    private void Start()
+    {
+        UpdatePuzzleFoundedIndicator();
+    }
+
+    /// <summary>
+    /// Shows the indicator as found when the level's puzzle piece is picked; there is no indicator
+    /// outside the collector edition.
+    /// </summary>
     public void UpdatePuzzleFoundedIndicator()
     {
-        throw new NotImplementedException("issue 6: show the indicator as found when the level's puzzle piece is picked (PuzzleManager.GetPuzzleStatus of the level)");
+        PuzzleFoundedIndicator.gameObject.SetActive(GlobalSingletonBehaviour<ProjectSettings>.I.isLORVOZA_Collector);
+        bool found = LocalSingletonBehaviour<PuzzleManager>.I.GetPuzzleStatus(LocalSingletonBehaviour<GameManager>.I.LevelNumber);
+        PuzzleFoundedIndicator.GetComponent<Image>().sprite = found ? puzzleFoundedSprite : puzzleNotFoundedSprite;
     }
 }

@@ -26,8 +26,10 @@ public class UserData : GlobalSingletonBehaviour<UserData>
     {
         get
         {
-            return Environment.GetEnvironmentVariable("GAME_SAVE_FOLDER")
-                ?? Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData), "TimeManagementGame");
+            string folder = Environment.GetEnvironmentVariable("GAME_SAVE_FOLDER");
+            return string.IsNullOrEmpty(folder)
+                ? Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData), "TimeManagementGame")
+                : folder;
         }
     }
 

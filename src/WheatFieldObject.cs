@@ -269,6 +269,7 @@ public class WheatFieldObject : ProductionBuildingObject, IIdleProductionObject
                 // The timer resets, and the next time tick spends one water to start a new crop.
                 GrowingTimeDown = 0f;
                 UpdateNoWaterIcon();
+                NotificationCenter.DefaultCenter().PostNotification(this, "OnFieldHarvested");
             }
         }
         else if (action is BreakBuildingAction)

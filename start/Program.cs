@@ -2,21 +2,22 @@ using System;
 using System.Globalization;
 
 /// <summary>
-/// The start: builds level N's scene and runs it, reading typed commands (look, click NAME,
+/// The start: builds level N's scene (or, with `awards`, the award screen) and runs it, reading typed commands (look, click NAME,
 /// hover NAME, leave NAME, wait SECONDS, quit) from standard input.
 /// </summary>
 public static class Program
 {
     public static int Main(string[] args)
     {
-        int level = args.Length > 0 ? int.Parse(args[0], CultureInfo.InvariantCulture) : 1;
-        if (level < 1 || level > 5)
+        bool awards = args.Length > 0 && args[0] == "awards";
+        int level = awards ? 0 : args.Length > 0 ? int.Parse(args[0], CultureInfo.InvariantCulture) : 1;
+        if (!awards && (level < 1 || level > 5))
         {
-            Console.Error.WriteLine("usage: Start LEVEL (1 to 5)");
+            Console.Error.WriteLine("usage: Start LEVEL (1 to 5) | Start awards");
             return 2;
         }
-        var scene = LevelScene.Load(level);
-        Console.WriteLine($"Level {level} started. Commands: look, click NAME, hover NAME, leave NAME, wait SECONDS, quit.");
+        IStartScene scene = awards ? AwardScene.Load() : LevelScene.Load(level);
+        Console.WriteLine($"{(awards ? "Award screen shown" : $"Level {level} started")}. Commands: look, click NAME, hover NAME, leave NAME, wait SECONDS, quit.");
         string line;
         while ((line = Console.ReadLine()) != null)
         {

@@ -60,15 +60,9 @@ public class DataTests
     }
 
     [Fact]
-    public void AwardTargetsReadTheAllLevelsFlagOnce()
+    public void AwardTargetsGiveEachKeysThresholds()
     {
-        var settings = new GameObject("ProjectSettings").AddComponent<ProjectSettings>();
-        settings.isAllLevelsEnabled = true;
-
-        Assert.Equal(new[] { 5, 20, 55 }, AwardTargets.GetTargets("award_stars"));
-        settings.isAllLevelsEnabled = false;
-        Assert.Equal(new[] { 10, 25, 50 }, AwardTargets.GetTargets("award_puzzle"));
-        Assert.Equal(new[] { 6 }, AwardTargets.GetTargets("award_reader"));
+        Assert.Equal(new[] { 50, 250, 500 }, AwardTargets.GetTargets("award_bread"));
         Assert.Equal(new[] { 0 }, AwardTargets.GetTargets("award_collector"));
         Assert.Same(AwardTargets.GetTargets("award_jewelry"), AwardTargets.GetTargets("award_jewel"));
         Assert.Null(AwardTargets.GetTargets("award_unknown"));

@@ -49,10 +49,10 @@ namespace RENDATIA
             }
         }
 
-        public bool IsOpen(string windowName)
+        // Stand-in for the host: the windows open now, which take the pointer from what lies below.
+        public List<GameObject> OpenWindows()
         {
-            GameObject window = GetWindow(windowName);
-            return window != null && window.activeSelf;
+            return new List<GameObject>(windows.Values).FindAll(window => window != null && window.activeSelf);
         }
 
         // A name that is given must be registered, so a misspelt name fails loudly.
