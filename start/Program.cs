@@ -36,6 +36,8 @@ public static class Program
                 case "hover":
                 case "leave":
                     Console.WriteLine(scene.Pointer(parts[0], argument) ? $"{parts[0]} {argument}" : $"nothing named {argument} takes a {parts[0]}");
+                    // A typed command is slower than a hand on the mouse: the screen runs on meanwhile.
+                    scene.Wait(0.15f);
                     break;
                 case "wait":
                     if (float.TryParse(argument, NumberStyles.Float, CultureInfo.InvariantCulture, out float seconds))
