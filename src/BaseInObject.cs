@@ -133,8 +133,8 @@ public abstract class BaseInObject : MonoBehaviour, IPointerClickHandler, IPoint
     }
 
     /// <summary>
-    /// Base setup, run after the subclass filled ObjectActions (TradingPostObject runs it again
-    /// after replacing its list).
+    /// Base setup, run after the subclass filled ObjectActions (TradingPostObject calls it again,
+    /// which does nothing more).
     /// </summary>
     protected virtual void Awake()
     {
@@ -167,7 +167,7 @@ public abstract class BaseInObject : MonoBehaviour, IPointerClickHandler, IPoint
         if (LocalSingletonBehaviour<GameManager>.Inited)
         {
             LocalSingletonBehaviour<GameManager>.I.OnResourcesChanged -= OnResourcesChanged;
-            LocalSingletonBehaviour<GameManager>.I.SimpleObjects.Remove(this);
+            LocalSingletonBehaviour<GameManager>.I.LeaveLevel(this);
             // A trading post joins the list as it gets its actions and never leaves it by itself
             // (a barn does), so an upgraded or broken one leaves it here.
             if (this is TradingPostObject tradingPost)
@@ -175,33 +175,18 @@ public abstract class BaseInObject : MonoBehaviour, IPointerClickHandler, IPoint
                 LocalSingletonBehaviour<GameManager>.I.TradingPostObjects.Remove(tradingPost);
             }
         }
-
-        // A selected object that goes leaves nothing selected.
-        if (LocalSingletonBehaviour<InteractObjectController>.Inited && IsSelected)
-        {
-            LocalSingletonBehaviour<InteractObjectController>.I.SelectObject(null);
-        }
     }
 
     /// <summary>
-    /// Takes the node the object stands on, points the object's actions at it, registers it with
-    /// GameManager (buildings and building places go through their BuildingObjectController) and
-    /// subscribes it to the stock changes. Running it again only points new actions.
+    /// Takes the node the object stands on, registers it with GameManager (buildings and building
+    /// places go through their BuildingObjectController) and subscribes it to the stock changes.
+    /// Running it again does nothing.
     /// </summary>
     private void JoinLevel()
     {
         if (Node == null)
         {
             Node = LocalSingletonBehaviour<OverseerController>.I.GetNearestNode(transform.position);
-        }
-
-        ISelectableObject selectable = this as ISelectableObject;
-        if (selectable != null && selectable.ObjectActions != null)
-        {
-            foreach (BaseObjectAction action in selectable.ObjectActions)
-            {
-                action.SelectableObject = selectable;
-            }
         }
 
         if (joined)
@@ -340,12 +325,9 @@ public abstract class BaseInObject : MonoBehaviour, IPointerClickHandler, IPoint
         else if (action is BreakBuildingAction)
         {
             BuildingObject building = this as BuildingObject;
-            if (building != null && building.BuildingObjectController != null && building.BuildingObjectController.BuildingPlace != null)
+            if (building != null && building.BuildingObjectController != null)
             {
-                foreach (CancelRebuildAction cancelRebuildAction in building.BuildingObjectController.BuildingPlace.ObjectActions.OfType<CancelRebuildAction>())
-                {
-                    cancelRebuildAction.Rebuild = true;
-                }
+                building.BuildingObjectController.SetRebuild(true);
             }
         }
     }

@@ -331,15 +331,8 @@ public abstract class BaseTutorial : MonoBehaviour
             throw new MissingMethodException(GetType().Name, name);
         }
         Action<Notification> handler = (Action<Notification>)Delegate.CreateDelegate(typeof(Action<Notification>), this, method);
-        Action<Notification> observer = null;
-        observer = notification =>
+        Action<Notification> observer = notification =>
         {
-            // The notification center outlives the scene: a tutorial that is gone stops listening.
-            if (this == null)
-            {
-                NotificationCenter.DefaultCenter().RemoveObserver(observer, name);
-                return;
-            }
             if (IsRunning)
             {
                 handler(notification);

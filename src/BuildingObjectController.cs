@@ -38,7 +38,7 @@ public class BuildingObjectController : MonoBehaviour
         if (BuildingPlace != null)
         {
             BuildingPlace.BuildingObjectController = this;
-            BuildingPlace.OnBuilt += OnPlaceBuilt;
+            BuildingPlace.OnBuilt += PutBuiltBuilding;
         }
         if (BaseBuildingObject != null)
         {
@@ -72,28 +72,12 @@ public class BuildingObjectController : MonoBehaviour
         }
         if (BaseBuildingObject != null)
         {
-            BaseBuildingObject.SetActions(CopyBuildActions());
+            GiveActions(BaseBuildingObject);
             if (BaseBuildingObject.Upgrade > 0)
             {
                 BaseBuildingObject.OnBuildedAtStart();
             }
         }
-    }
-
-    /// <summary>
-    /// A building was built on the place: it stands on the slot at level 1.
-    /// </summary>
-    private void OnPlaceBuilt(string actionKey)
-    {
-        PutBuiltBuilding(actionKey);
-    }
-
-    /// <summary>
-    /// The building was rebuilt into another one: the new one replaces it at level 1.
-    /// </summary>
-    private void OnBuildingBuilt(string actionKey)
-    {
-        PutBuiltBuilding(actionKey);
     }
 
     /// <summary>
@@ -117,6 +101,10 @@ public class BuildingObjectController : MonoBehaviour
         UpdatePlace();
     }
 
+    /// <summary>
+    /// A building was built on the place, or the building was rebuilt into another one: the new
+    /// one stands on the slot at level 1.
+    /// </summary>
     private void PutBuiltBuilding(string actionKey)
     {
         BuildObjectAction buildAction = buildActions.OfType<BuildObjectAction>().First(x => x.Key == actionKey);
@@ -144,7 +132,7 @@ public class BuildingObjectController : MonoBehaviour
         building.name = name;
         building.Upgrade = level;
         TakeBuilding(building);
-        building.SetActions(CopyBuildActions());
+        GiveActions(building);
         UpdatePlace();
 
         if (wasSelected)
@@ -160,7 +148,7 @@ public class BuildingObjectController : MonoBehaviour
         building.BuildingObjectController = this;
         building.OnSuccessUpgrade += OnBuildingSuccessUpgrade;
         building.PreSuccessDestroy += OnBuildingPreSuccessDestroy;
-        building.OnBuilt += OnBuildingBuilt;
+        building.OnBuilt += PutBuiltBuilding;
         if (building is TownHallObject)
         {
             LocalSingletonBehaviour<GameManager>.I.TownHallObjectBuildingController = this;
@@ -180,7 +168,7 @@ public class BuildingObjectController : MonoBehaviour
         }
         building.OnSuccessUpgrade -= OnBuildingSuccessUpgrade;
         building.PreSuccessDestroy -= OnBuildingPreSuccessDestroy;
-        building.OnBuilt -= OnBuildingBuilt;
+        building.OnBuilt -= PutBuiltBuilding;
         BaseBuildingObject = null;
         Destroy(building.gameObject);
     }
@@ -199,7 +187,7 @@ public class BuildingObjectController : MonoBehaviour
     /// <summary>
     /// Turns the slot's rebuild (the place's cancel action) on or off.
     /// </summary>
-    private void SetRebuild(bool rebuild)
+    public void SetRebuild(bool rebuild)
     {
         if (BuildingPlace != null)
         {
@@ -208,6 +196,20 @@ public class BuildingObjectController : MonoBehaviour
                 cancelRebuildAction.Rebuild = rebuild;
             }
         }
+    }
+
+    /// <summary>
+    /// The building's upgrade limit is the max level of its build action on the slot (kept when
+    /// the slot offers none), then it gets its actions.
+    /// </summary>
+    private void GiveActions(BuildingObject building)
+    {
+        BuildObjectAction buildAction = buildActions.OfType<BuildObjectAction>().FirstOrDefault(x => x.ObjectName == building.ObjectName);
+        if (buildAction != null)
+        {
+            building.MaxUpgrade = buildAction.MaxLevel;
+        }
+        building.SetActions(CopyBuildActions());
     }
 
     /// <summary>

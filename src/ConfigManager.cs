@@ -46,8 +46,8 @@ public class ConfigManager
         PlayerAction playerAction = FindPlayerAction(actionKey);
         return new PlayerAction
         {
-            NeedResources = CopyResources(playerAction.NeedResources),
-            GiveResources = CopyResources(playerAction.GiveResources),
+            NeedResources = ObjectCopier.Clone(playerAction.NeedResources),
+            GiveResources = ObjectCopier.Clone(playerAction.GiveResources),
             Duration = playerAction.Duration
         };
     }
@@ -106,7 +106,8 @@ public class ConfigManager
     }
 
     /// <summary>
-    /// actions.csv: key, duration, need, give.
+    /// actions.csv: key, duration, need, give. An obstacle's row gives only its crew: its goods
+    /// are set per level in levels.csv.
     /// </summary>
     private void LoadActions()
     {
@@ -266,17 +267,11 @@ public class ConfigManager
         return type;
     }
 
-    private static List<Resource> CopyResources(List<Resource> resources)
-    {
-        List<Resource> copy = new List<Resource>();
-        foreach (Resource resource in resources)
-        {
-            copy.Add(new Resource(resource.Type, resource.Count));
-        }
-        return copy;
-    }
-
-    private static string[,] ReadGrid(string fileName)
+    /// <summary>
+    /// The grid of a CSV file of the Data folder (also read by LocalizationManager and
+    /// ProjectSettings).
+    /// </summary>
+    internal static string[,] ReadGrid(string fileName)
     {
         return CsvParser.SplitCsvGrid(File.ReadAllText(Path.Combine(AppContext.BaseDirectory, "Data", fileName)));
     }
@@ -284,7 +279,7 @@ public class ConfigManager
     /// <summary>
     /// The trimmed text of a cell; cells past a row's end are null in the grid and read as empty.
     /// </summary>
-    private static string Cell(string[,] grid, int column, int row)
+    internal static string Cell(string[,] grid, int column, int row)
     {
         return (grid[column, row] ?? string.Empty).Trim();
     }

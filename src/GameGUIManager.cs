@@ -131,5 +131,6 @@ public class GameGUIManager : LocalSingletonBehaviour<GameGUIManager>
             .GroupBy(r => r.Type)
             .Select(g => $"{g.Key} {g.Sum(r => r.Count)}"));
         capacityText.text = $"{resourceManager.StoredCount}/{resourceManager.Capacity}";
+        PanelActions.UpdateButtonStates();
     }
 }

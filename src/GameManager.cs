@@ -293,18 +293,26 @@ public class GameManager : LocalSingletonBehaviour<GameManager>
     }
 
     /// <summary>
-    /// A cleared object leaves the level's objects and the selection; the bridge stays on the
-    /// map, repaired, and takes no more clicks.
+    /// A cleared object leaves the level; the bridge stays on the map, repaired, and takes no
+    /// more clicks.
     /// </summary>
     public void HandleSuccessDestroyObject(BaseInObject obj)
     {
+        LeaveLevel(obj);
+        OnObjectSuccessDestroy?.Invoke(obj);
+    }
+
+    /// <summary>
+    /// An object that is cleared or destroyed leaves the level's objects and the selection.
+    /// </summary>
+    public void LeaveLevel(BaseInObject obj)
+    {
         SimpleObjects.Remove(obj);
         InteractObjectController interact = LocalSingletonBehaviour<InteractObjectController>.I;
-        if (interact.SelectedObject != null && ReferenceEquals(interact.SelectedObject, obj))
+        if (interact != null && interact.SelectedObject != null && ReferenceEquals(interact.SelectedObject, obj))
         {
             interact.SelectObject(null);
         }
-        OnObjectSuccessDestroy?.Invoke(obj);
     }
 
     /// <summary>
@@ -371,6 +379,13 @@ public class GameManager : LocalSingletonBehaviour<GameManager>
     }
 
     /// <summary>
+    /// The BuildObjectAction subclasses by their ObjectName.
+    /// </summary>
+    private static readonly Dictionary<string, Type> BuildActionTypes = typeof(BuildObjectAction).Assembly.GetTypes()
+        .Where(type => type.IsSubclassOf(typeof(BuildObjectAction)) && !type.IsAbstract)
+        .ToDictionary(type => ((BuildObjectAction)Activator.CreateInstance(type)).ObjectName);
+
+    /// <summary>
     /// A new build action of the building: the BuildObjectAction subclass with this ObjectName.
     /// Only buildings with a template in BuildingPrefabs are buildable, which leaves out the
     /// build actions of the other version's buildings.
@@ -382,18 +397,11 @@ public class GameManager : LocalSingletonBehaviour<GameManager>
             throw new InvalidOperationException($"No building template \"{objectName}\" in GameManager.BuildingPrefabs");
         }
 
-        foreach (Type type in typeof(BuildObjectAction).Assembly.GetTypes())
+        if (!BuildActionTypes.TryGetValue(objectName, out Type type))
         {
-            if (type.IsSubclassOf(typeof(BuildObjectAction)) && !type.IsAbstract)
-            {
-                BuildObjectAction buildAction = (BuildObjectAction)Activator.CreateInstance(type);
-                if (buildAction.ObjectName == objectName)
-                {
-                    return buildAction;
-                }
-            }
+            throw new InvalidOperationException($"No build action class for \"{objectName}\"");
         }
-        throw new InvalidOperationException($"No build action class for \"{objectName}\"");
+        return (BuildObjectAction)Activator.CreateInstance(type);
     }
 
     /// <summary>
@@ -415,26 +423,17 @@ public class GameManager : LocalSingletonBehaviour<GameManager>
     }
 
     /// <summary>
-    /// The cost and yield of the obstacle's break actions: the level's goods with the crew of
-    /// the action's config, or the config's lists when the level sets none for the obstacle.
+    /// The cost and yield of the obstacle's break actions: the level's goods (levels.csv) with
+    /// the crew of the action's config (actions.csv).
     /// </summary>
     private void SetObstacleResources(ObstacleObject obstacle, PlayerAction levelObstacle)
     {
         foreach (BreakObstacleAction breakAction in obstacle.ObjectActions.OfType<BreakObstacleAction>())
         {
-            PlayerAction playerAction = ConfigManager.Instance.GetPlayerAction(breakAction.Key);
-            if (levelObstacle == null)
-            {
-                breakAction.SetOverrideNeedResources(playerAction.NeedResources);
-                breakAction.SetOverrideGiveResources(playerAction.GiveResources);
-            }
-            else
-            {
-                List<Resource> needResources = ObjectCopier.Clone(levelObstacle.NeedResources);
-                needResources.AddRange(playerAction.NeedResources.Where(x => x.IsServiceResource()));
-                breakAction.SetOverrideNeedResources(needResources);
-                breakAction.SetOverrideGiveResources(ObjectCopier.Clone(levelObstacle.GiveResources));
-            }
+            List<Resource> needResources = ObjectCopier.Clone(levelObstacle.NeedResources);
+            needResources.AddRange(ConfigManager.Instance.GetPlayerAction(breakAction.Key).NeedResources);
+            breakAction.SetOverrideNeedResources(needResources);
+            breakAction.SetOverrideGiveResources(ObjectCopier.Clone(levelObstacle.GiveResources));
         }
     }
 }

@@ -50,25 +50,6 @@ public class GameResourceManager : LocalSingletonBehaviour<GameResourceManager>
     public int StoredCount => GetStoredCount(Resources);
 
     /// <summary>
-    /// The cells of the trading posts: how many kinds of goods a sale may hold.
-    /// </summary>
-    public int Cells
-    {
-        get
-        {
-            int cells = 0;
-            foreach (TradingPostObject tradingPost in LocalSingletonBehaviour<GameManager>.I.TradingPostObjects)
-            {
-                if (tradingPost != null)
-                {
-                    cells += tradingPost.Cells;
-                }
-            }
-            return cells;
-        }
-    }
-
-    /// <summary>
     /// The amount of one type in a list, summed over all its stacks.
     /// </summary>
     public int GetCountResource(Resource.Types type, List<Resource> resources)

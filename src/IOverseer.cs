@@ -5,6 +5,4 @@ public interface IOverseer
 {
     IEnumerator GetFreeWorkers(int countWorkers, Node target, List<Resource> needResources = null);
     int CountWorkers { get; }
-    int MaxWorkers { get; }
-    int BusyWorkers { get; }
 }

@@ -10,18 +10,13 @@ public class IconAvailableUpgrade : MonoBehaviour
     [SerializeField] private GameObject availableIcon;
     [SerializeField] private GameObject unavailableIcon;
 
-    private int levelUpgrade;
-    private bool isAvailable;
-
     /// <summary>
     /// The building's current level, shown as text.
     /// </summary>
     public int LevelUpgrade
     {
-        get => levelUpgrade;
         set
         {
-            levelUpgrade = value;
             if (levelText != null)
             {
                 levelText.text = value.ToString();
@@ -34,10 +29,8 @@ public class IconAvailableUpgrade : MonoBehaviour
     /// </summary>
     public bool IsAvailable
     {
-        get => isAvailable;
         set
         {
-            isAvailable = value;
             if (availableIcon != null)
             {
                 availableIcon.SetActive(value);

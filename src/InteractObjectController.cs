@@ -21,22 +21,23 @@ public class InteractObjectController : LocalSingletonBehaviour<InteractObjectCo
     /// </summary>
     public ISelectableObject SelectedObject { get; private set; }
 
-    private VoidHightlightChecker voidHightlightChecker;
+    private GamePlayBlockItemUI voidItem;
 
     private void Start()
     {
-        voidHightlightChecker = FindObjectOfType<VoidHightlightChecker>();
+        VoidHightlightChecker voidHightlightChecker = FindObjectOfType<VoidHightlightChecker>();
         if (voidHightlightChecker != null)
         {
-            voidHightlightChecker.OnClickVoid += OnClickVoid;
+            voidItem = voidHightlightChecker.GetComponent<GamePlayBlockItemUI>();
+            voidItem.OnClick += OnClickVoid;
         }
     }
 
     private void OnDestroy()
     {
-        if (voidHightlightChecker != null)
+        if (voidItem != null)
         {
-            voidHightlightChecker.OnClickVoid -= OnClickVoid;
+            voidItem.OnClick -= OnClickVoid;
         }
     }
 
@@ -107,16 +108,11 @@ public class InteractObjectController : LocalSingletonBehaviour<InteractObjectCo
     }
 
     /// <summary>
-    /// A click on empty ground deselects, unless the catcher's UI item is blocked (a tutorial
-    /// keeps the selection).
+    /// A click on empty ground (the UI item of the VoidHightlightChecker) deselects; while a
+    /// tutorial blocks the item, it raises no click and the selection stays.
     /// </summary>
     private void OnClickVoid()
     {
-        GamePlayBlockItemUI item = voidHightlightChecker.GetComponent<GamePlayBlockItemUI>();
-        if (item != null && item.Blocked)
-        {
-            return;
-        }
         SelectObject(null);
     }
 

@@ -38,8 +38,8 @@ public class LevelData
     public Dictionary<string, List<PlayerAction>> MarketTrades = new Dictionary<string, List<PlayerAction>>();
 
     /// <summary>
-    /// The settings of the slot with this name. A copy named like "wheat_field_2" or
-    /// "wheat_field (2)" with no row of its own takes the row of "wheat_field".
+    /// The settings of the slot with this name. A copy named like "wheat_field_2" with no row of
+    /// its own takes the row of "wheat_field".
     /// </summary>
     public LevelSlot GetSlot(string slotName)
     {
@@ -53,11 +53,11 @@ public class LevelData
 
     /// <summary>
     /// The cost and yield of the obstacle with this name (copies named as in GetSlot share the
-    /// row), or null when the level sets none.
+    /// row).
     /// </summary>
     public PlayerAction GetObstacle(string obstacleName)
     {
-        return Find(Obstacles, obstacleName);
+        return Find(Obstacles, obstacleName) ?? throw new KeyNotFoundException($"Level {Level} has no obstacle \"{obstacleName}\" in Data/levels.csv");
     }
 
     /// <summary>
@@ -75,7 +75,7 @@ public class LevelData
         {
             return row;
         }
-        Match copy = Regex.Match(name, @"^(.+?)(_\d+| \(\d+\))$");
+        Match copy = Regex.Match(name, @"^(.+?)_\d+$");
         if (copy.Success && rows.TryGetValue(copy.Groups[1].Value, out row))
         {
             return row;

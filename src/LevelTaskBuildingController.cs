@@ -12,15 +12,9 @@ public class LevelTaskBuildingController : LocalSingletonBehaviour<LevelTaskBuil
     /// </summary>
     public List<LevelTask> Tasks = new List<LevelTask>();
 
-    public bool AllTasksDone => Tasks.TrueForAll(x => x.Done);
-
     public void SetTasks(List<LevelTask> tasks)
     {
-        Tasks = new List<LevelTask>();
-        foreach (LevelTask task in tasks)
-        {
-            Tasks.Add(new LevelTask { Key = task.Key, Target = task.Target });
-        }
+        Tasks = ObjectCopier.Clone(tasks);
     }
 
     /// <summary>
@@ -41,6 +35,5 @@ public class LevelTaskBuildingController : LocalSingletonBehaviour<LevelTaskBuil
             }
             task.Count = level;
         }
-        LocalSingletonBehaviour<LevelTaskController>.I.CheckLevelCompletion();
     }
 }

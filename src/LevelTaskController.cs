@@ -2,8 +2,7 @@ using System.Collections.Generic;
 using UnityEngine;
 
 /// <summary>
-/// Tracks the level's count tasks (goods produced, obstacles cleared) and whether the level is
-/// complete.
+/// Tracks the level's count tasks (goods produced, obstacles cleared).
 /// </summary>
 public class LevelTaskController : LocalSingletonBehaviour<LevelTaskController>
 {
@@ -13,21 +12,11 @@ public class LevelTaskController : LocalSingletonBehaviour<LevelTaskController>
     public List<LevelTask> Tasks = new List<LevelTask>();
 
     /// <summary>
-    /// True once every count task and every building task is done.
-    /// </summary>
-    public bool LevelCompleted { get; private set; }
-
-    /// <summary>
     /// Starts the level's count tasks from zero.
     /// </summary>
     public void SetTasks(List<LevelTask> tasks)
     {
-        Tasks = new List<LevelTask>();
-        foreach (LevelTask task in tasks)
-        {
-            Tasks.Add(new LevelTask { Key = task.Key, Target = task.Target });
-        }
-        LevelCompleted = false;
+        Tasks = ObjectCopier.Clone(tasks);
     }
 
     /// <summary>
@@ -42,14 +31,5 @@ public class LevelTaskController : LocalSingletonBehaviour<LevelTaskController>
                 task.Count = Mathf.Min(task.Count + count, task.Target);
             }
         }
-        CheckLevelCompletion();
-    }
-
-    /// <summary>
-    /// Marks the level complete when all of its tasks are done.
-    /// </summary>
-    public void CheckLevelCompletion()
-    {
-        LevelCompleted = Tasks.TrueForAll(x => x.Done) && LocalSingletonBehaviour<LevelTaskBuildingController>.I.AllTasksDone;
     }
 }

@@ -1,6 +1,4 @@
-using System;
 using System.Collections.Generic;
-using System.IO;
 
 /// <summary>
 /// The texts of the game in the current language.
@@ -30,15 +28,15 @@ public static class LocalizationManager
 
     private static Dictionary<string, string> Load()
     {
-        string[,] grid = CsvParser.SplitCsvGrid(File.ReadAllText(Path.Combine(AppContext.BaseDirectory, "Data", "strings.csv")));
+        string[,] grid = ConfigManager.ReadGrid("strings.csv");
         Dictionary<string, string> texts = new Dictionary<string, string>();
         // Row 0 is the header.
         for (int row = 1; row < grid.GetLength(1); row++)
         {
-            string key = (grid[0, row] ?? string.Empty).Trim();
+            string key = ConfigManager.Cell(grid, 0, row);
             if (key.Length > 0)
             {
-                texts[key] = (grid[1, row] ?? string.Empty).Trim();
+                texts[key] = ConfigManager.Cell(grid, 1, row);
             }
         }
         return texts;

@@ -4,12 +4,10 @@ public class Notification
 {
     public Component sender;
     public string name;
-    public object data;
 
-    public Notification(Component sender, string name, object data = null)
+    public Notification(Component sender, string name)
     {
         this.sender = sender;
         this.name = name;
-        this.data = data;
     }
 }

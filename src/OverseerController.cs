@@ -107,7 +107,6 @@ public class OverseerController : LocalSingletonBehaviour<OverseerController>
     public void OnArriveHome(BaseInObject workedObject)
     {
         OnArriveHomeEvent?.Invoke(workedObject);
-        Dispatch();
     }
 
     /// <summary>
@@ -128,8 +127,6 @@ public class OverseerController : LocalSingletonBehaviour<OverseerController>
         }
 
         FinishOrder(order);
-        // A waiting order for the same object may start now.
-        Dispatch();
     }
 
     /// <summary>
@@ -253,8 +250,8 @@ public class OverseerController : LocalSingletonBehaviour<OverseerController>
             {
                 Flags.Remove(gone);
                 RemoveObjectFlag(gone);
-                UpdateFlagNumbers();
             }
+            UpdateFlagNumbers();
 
             var order = Flags.FirstOrDefault(x => !OrderObjects.Any(y => ReferenceEquals(y.Object, x.Object)));
             var overseer = TownHall as IOverseer;

@@ -32,21 +32,6 @@ public class PanelActions : MonoBehaviour
 
     private bool itemsUpdated;
 
-    private void OnEnable()
-    {
-        LocalSingletonBehaviour<GameManager>.I.OnResourcesChanged += OnResourcesChanged;
-    }
-
-    private void OnDisable()
-    {
-        if (!LocalSingletonBehaviour<GameManager>.Inited)
-        {
-            return;
-        }
-
-        LocalSingletonBehaviour<GameManager>.I.OnResourcesChanged -= OnResourcesChanged;
-    }
-
     /// <summary>
     /// OnItemsUpdated comes on the frame after a rebuild, once the new buttons have started and
     /// registered with GamePlayBlockController, so its listeners can look them up.
@@ -114,7 +99,8 @@ public class PanelActions : MonoBehaviour
         {
             item.Types.Add(type);
         }
-        item.OnClick += () => OnButtonClick(action);
+        // A click on a button the player cannot afford goes on too: ClickAction refuses it.
+        item.OnClick += () => LocalSingletonBehaviour<InteractObjectController>.I.ClickAction(action);
 
         buttons.Add((button, action));
     }
@@ -173,29 +159,13 @@ public class PanelActions : MonoBehaviour
     }
 
     /// <summary>
-    /// A button the player cannot afford shows grey.
+    /// A button the player cannot afford shows grey; GameGUIManager calls it on each stock change.
     /// </summary>
-    private void UpdateButtonStates()
+    public void UpdateButtonStates()
     {
         foreach ((GameObject button, BaseObjectAction action) in buttons)
         {
             button.GetComponent<Image>().color = CanAfford(action) ? Color.white : Color.gray;
-        }
-    }
-
-    private void OnResourcesChanged(List<Resource> resources)
-    {
-        UpdateButtonStates();
-    }
-
-    /// <summary>
-    /// A click on a button the player cannot afford is ignored.
-    /// </summary>
-    private void OnButtonClick(BaseObjectAction action)
-    {
-        if (CanAfford(action))
-        {
-            LocalSingletonBehaviour<InteractObjectController>.I.ClickAction(action);
         }
     }
 
@@ -220,10 +190,7 @@ public class PanelActions : MonoBehaviour
     {
         if (rebuildPlace != null)
         {
-            foreach (CancelRebuildAction cancelRebuildAction in rebuildPlace.ObjectActions.OfType<CancelRebuildAction>())
-            {
-                cancelRebuildAction.Rebuild = false;
-            }
+            rebuildPlace.BuildingObjectController.SetRebuild(false);
             rebuildPlace = null;
         }
     }

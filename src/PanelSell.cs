@@ -89,7 +89,7 @@ public class PanelSell : MonoBehaviour
     /// </summary>
     public void Ok()
     {
-        List<Resource> sold = sale.Select(x => new Resource(x.Type, x.Count)).ToList();
+        List<Resource> sold = ObjectCopier.Clone(sale);
         LocalSingletonBehaviour<RENDATIA_WindowManager>.I.CloseWindow(null, null, "PanelSell", false, false);
         OnSold?.Invoke(sold);
     }

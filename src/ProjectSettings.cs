@@ -21,7 +21,7 @@ public class ProjectSettings : GlobalSingletonBehaviour<ProjectSettings>
 
     private void Awake()
     {
-        string[,] grid = CsvParser.SplitCsvGrid(File.ReadAllText(Path.Combine(AppContext.BaseDirectory, "Data", FILE_NAME)));
+        string[,] grid = ConfigManager.ReadGrid(FILE_NAME);
         isLORVOZA_Collector = ReadFlag(grid, "isLORVOZA_Collector", "GAME_COLLECTOR");
         isAllLevelsEnabled = ReadFlag(grid, "isAllLevelsEnabled", "GAME_ALL_LEVELS");
     }
@@ -31,9 +31,9 @@ public class ProjectSettings : GlobalSingletonBehaviour<ProjectSettings>
         string value = Environment.GetEnvironmentVariable(environmentName);
         for (int row = 1; string.IsNullOrEmpty(value) && row < grid.GetLength(1); row++)
         {
-            if (grid[0, row] == key)
+            if (ConfigManager.Cell(grid, 0, row) == key)
             {
-                value = grid[1, row];
+                value = ConfigManager.Cell(grid, 1, row);
             }
         }
         if (value == null)

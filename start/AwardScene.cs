@@ -1,26 +1,13 @@
 using TMPro;
 using UnityEngine;
-using UnityEngine.EventSystems;
 using UnityEngine.UI;
-
-/// <summary>
-/// What the start runs and reads its typed commands against: a level or the award screen.
-/// </summary>
-public interface IStartScene
-{
-    string Look();
-
-    bool Pointer(string kind, string name);
-
-    void Wait(float seconds);
-}
 
 /// <summary>
 /// The engine's part for the award screen: builds the scene in code (the AwardScreenManager on
 /// the canvas, an AwardUI per award of AwardTargets named by its key, the info box), runs frames,
 /// delivers pointer input and prints the screen.
 /// </summary>
-public class AwardScene : IStartScene
+public class AwardScene : StartScene
 {
     private const float SPACING = 160f;
     private const int COLUMNS = 6;
@@ -35,32 +22,11 @@ public class AwardScene : IStartScene
         // Read before the build, so that the settings the targets rest on are read as they load.
         scene.keys = AwardTargets.GetTargetKeys();
         Engine.LoadScene(scene.Build);
-        scene.Wait(LevelScene.FRAME * 2);
+        scene.Wait(FRAME * 2);
         return scene;
     }
 
-    public void Wait(float seconds)
-    {
-        Engine.Run(seconds, LevelScene.FRAME);
-    }
-
-    /// <summary>
-    /// A pointer click, enter or exit on the active object of that name that handles it, then a
-    /// frame.
-    /// </summary>
-    public bool Pointer(string kind, string name)
-    {
-        var target = LevelScene.Find(name);
-        if (target == null)
-        {
-            return false;
-        }
-        bool handled = kind == "click" ? PointerInput.Click(target) : kind == "hover" ? PointerInput.Enter(target) : PointerInput.Exit(target);
-        Engine.Step(LevelScene.FRAME);
-        return handled;
-    }
-
-    public string Look()
+    public override string Look()
     {
         return "== Awards\n" + Engine.Dump(go => go == canvas || go.transform.parent != null);
     }

@@ -5,7 +5,7 @@ using UnityEngine.UI;
 /// <summary>
 /// The level's puzzle piece and the award panel's parts, as the level's scene file holds them.
 /// </summary>
-public partial class LevelScene : IStartScene
+public partial class LevelScene : StartScene
 {
     /// <summary>
     /// The level's puzzle piece on the map (it removes itself when the level's piece is taken or

@@ -16,7 +16,7 @@ public static class Program
             Console.Error.WriteLine("usage: Start LEVEL (1 to 5) | Start awards");
             return 2;
         }
-        IStartScene scene = awards ? AwardScene.Load() : LevelScene.Load(level);
+        StartScene scene = awards ? AwardScene.Load() : LevelScene.Load(level);
         Console.WriteLine($"{(awards ? "Award screen shown" : $"Level {level} started")}. Commands: look, click NAME, hover NAME, leave NAME, wait SECONDS, quit.");
         string line;
         while ((line = Console.ReadLine()) != null)

@@ -36,18 +36,6 @@ public class AwardTests : IDisposable
         }
     }
 
-    /// <summary>
-    /// The level after its tutorial, which holds the level's objects (and, on level 1, the puzzle
-    /// piece) until its last step.
-    /// </summary>
-    private static LevelScene Play(int level)
-    {
-        var scene = LevelScene.Load(level);
-        scene.Wait(LevelScene.FRAME);
-        UnityEngine.Object.FindObjectOfType<BaseTutorial>()?.StopTutorial();
-        return scene;
-    }
-
     private static UserData Saved => GlobalSingletonBehaviour<UserData>.I;
 
     private static PanelLevelState LevelState => LocalSingletonBehaviour<GameGUIManager>.I.PanelLevelState;
@@ -61,7 +49,7 @@ public class AwardTests : IDisposable
     {
         Environment.SetEnvironmentVariable("GAME_COLLECTOR", "1");
         Saved.SetAward("award_puzzle", 9, 0);
-        var scene = Play(1);
+        var scene = LevelJobTests.Play(1);
         Assert.Equal("puzzleNotFoundedSprite", LevelState.PuzzleFoundedIndicator.GetComponent<Image>().sprite.name);
 
         Assert.True(scene.Pointer("click", "puzzle"));
@@ -97,7 +85,7 @@ public class AwardTests : IDisposable
     public void ProducingEnoughWheatRaisesTheAwardOnceAndTheAwardScreenShowsIt()
     {
         Saved.SetAward("award_wheat", 48, 0);
-        var scene = Play(1);
+        var scene = LevelJobTests.Play(1);
         scene.Pointer("click", "wheat_field");
         scene.Pointer("click", "act_work_wheat_field01");
         scene.Wait(15f);

@@ -26,7 +26,9 @@ public class ComponentTests
             var child = new GameObject("Child");
             child.transform.SetParent(spike.transform);
             systems = new[] { spike.AddComponent<ParticleSystem>(), child.AddComponent<ParticleSystem>() };
-            spike.AddComponent<EffectSpike>().Set("effectColor1", Color.red).Set("effectColor2", Color.blue);
+            var effect = spike.AddComponent<EffectSpike>();
+            LevelScene.Set(effect, "effectColor1", Color.red);
+            LevelScene.Set(effect, "effectColor2", Color.blue);
         });
 
         foreach (var system in systems)
@@ -48,7 +50,7 @@ public class ComponentTests
             target = new GameObject("Main").AddComponent<Camera>();
             var go = new GameObject("Repeater");
             copy = go.AddComponent<Camera>();
-            go.AddComponent<CameraRepeater>().Set("targetCamera", target);
+            LevelScene.Set(go.AddComponent<CameraRepeater>(), "targetCamera", target);
         });
         target.orthographicSize = 7f;
         target.orthographic = false;

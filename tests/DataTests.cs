@@ -52,11 +52,19 @@ public class DataTests
     {
         var folder = Path.Combine(Path.GetTempPath(), "game-test-" + Guid.NewGuid());
         Directory.CreateDirectory(folder);
+        string savedFolder = Environment.GetEnvironmentVariable("GAME_SAVE_FOLDER");
         Environment.SetEnvironmentVariable("GAME_SAVE_FOLDER", folder);
-        File.WriteAllText(Path.Combine(folder, "user_data.json"), "{\"SlotPrizes\":{\"Hammer\":" + saved + "}}");
+        try
+        {
+            File.WriteAllText(Path.Combine(folder, "user_data.json"), "{\"SlotPrizes\":{\"Hammer\":" + saved + "}}");
 
-        Assert.Equal(expected, SlotUtils.GetSlotPrizeValue(SlotPrizeType.Hammer), 0.0001f);
-        Directory.Delete(folder, true);
+            Assert.Equal(expected, SlotUtils.GetSlotPrizeValue(SlotPrizeType.Hammer), 0.0001f);
+        }
+        finally
+        {
+            Environment.SetEnvironmentVariable("GAME_SAVE_FOLDER", savedFolder);
+            Directory.Delete(folder, true);
+        }
     }
 
     [Fact]

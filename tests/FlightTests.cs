@@ -16,7 +16,8 @@ public class FlightTests
         {
             var go = new GameObject(typeof(T).Name);
             go.AddComponent<RectTransform>();
-            flyer = go.AddComponent<T>().Set("speed", 200f);
+            flyer = go.AddComponent<T>();
+            LevelScene.Set(flyer, "speed", 200f);
         });
         return flyer;
     }

@@ -396,7 +396,7 @@ public class LevelJobTests
     {
         float plain = MillRun(() => { });
         Assert.InRange(plain, 13.5f, 14.5f);
-        Assert.InRange(plain - MillRun(() => GlobalSingletonBehaviour<GameBonusesManager>.I.Set("productionSpeedBonus", 100f)), 1.8f, 2.2f);
+        Assert.InRange(plain - MillRun(() => LevelScene.Set(GlobalSingletonBehaviour<GameBonusesManager>.I, "productionSpeedBonus", 100f)), 1.8f, 2.2f);
         Assert.InRange(plain - MillRun(() => GlobalSingletonBehaviour<CheatManager>.I.WorkerSpeedIsOn = true), 6.4f, 6.9f);
 
         string file = System.IO.Path.Combine(UserData.SaveFolder, "user_data.json");
@@ -422,7 +422,7 @@ public class LevelJobTests
         }
 
         var scene = Play(5);
-        GlobalSingletonBehaviour<GameBonusesManager>.I.Set("buildingCostBonus", 50f);
+        LevelScene.Set(GlobalSingletonBehaviour<GameBonusesManager>.I, "buildingCostBonus", 50f);
         Order(scene, "house", "act_build_house02");
         Assert.Equal(200 - 25, Stock(R.Coin));
     }

@@ -86,7 +86,7 @@ public class RulesTests
 
         var upgrade = Get<HouseObject>("house").UpgradeBuildingAction;
         Assert.Equal(50, upgrade.NeedResources.First(r => r.Type == R.Coin).Count);
-        GlobalSingletonBehaviour<GameBonusesManager>.I.Set("buildingCostBonus", 99.5f);
+        LevelScene.Set(GlobalSingletonBehaviour<GameBonusesManager>.I, "buildingCostBonus", 99.5f);
         Assert.Equal(new[] { 1, 1 }, upgrade.NeedResources.Select(r => r.Count));
     }
 

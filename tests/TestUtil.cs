@@ -1,6 +1,5 @@
 using System;
 using System.IO;
-using System.Reflection;
 using System.Runtime.CompilerServices;
 
 public static class TestUtil
@@ -12,14 +11,5 @@ public static class TestUtil
     internal static void UseTemporarySaveFolder()
     {
         Environment.SetEnvironmentVariable("GAME_SAVE_FOLDER", Path.Combine(Path.GetTempPath(), "game-tests-" + Guid.NewGuid().ToString("N")));
-    }
-
-    /// <summary>
-    /// Sets a serialized field (private ones included) as Unity's serializer does before Awake.
-    /// </summary>
-    public static T Set<T>(this T target, string field, object value)
-    {
-        target.GetType().GetField(field, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic).SetValue(target, value);
-        return target;
     }
 }

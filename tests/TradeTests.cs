@@ -21,10 +21,7 @@ public class TradeTests
         return LevelScene.Find($"Slot_{index}").GetComponentInChildren<TextMeshProUGUI>().text;
     }
 
-    private static int Stock(Resource.Types type)
-    {
-        return LocalSingletonBehaviour<GameResourceManager>.I.GetCountResource(type, LocalSingletonBehaviour<GameResourceManager>.I.Resources);
-    }
+    private static int Stock(Resource.Types type) => LevelJobTests.Stock(type);
 
     private static int Config(string actionKey, Resource.Types type, bool give)
     {

@@ -54,9 +54,6 @@ namespace UnityEngine
             }
         }
 
-        public bool GetBool(string name) =>
-            Holds(name, AnimatorControllerParameterType.Bool) && bools.TryGetValue(name, out bool value) && value;
-
         public void SetFloat(string name, float value)
         {
             if (Holds(name, AnimatorControllerParameterType.Float))
@@ -65,9 +62,6 @@ namespace UnityEngine
             }
         }
 
-        public float GetFloat(string name) =>
-            Holds(name, AnimatorControllerParameterType.Float) && floats.TryGetValue(name, out float value) ? value : 0f;
-
         public void SetInteger(string name, int value)
         {
             if (Holds(name, AnimatorControllerParameterType.Int))
@@ -75,8 +69,5 @@ namespace UnityEngine
                 ints[name] = value;
             }
         }
-
-        public int GetInteger(string name) =>
-            Holds(name, AnimatorControllerParameterType.Int) && ints.TryGetValue(name, out int value) ? value : 0;
     }
 }

@@ -1,6 +1,4 @@
 // Stand-in for Unity's UnityEngine.Camera (the engine is not here; see README).
-using System.Linq;
-
 namespace UnityEngine
 {
     // Renders nothing. Projects as an orthographic camera looking down +z from transform.position
@@ -11,14 +9,6 @@ namespace UnityEngine
         public float orthographicSize { get; set; } = 5f;
 
         public float aspect => (float)Screen.width / Screen.height;
-
-        public static Camera main
-        {
-            get
-            {
-                return Object.FindObjectsOfType<Camera>().FirstOrDefault(c => c.enabled);
-            }
-        }
 
         public Vector3 WorldToViewportPoint(Vector3 position)
         {

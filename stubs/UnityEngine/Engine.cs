@@ -13,21 +13,32 @@ namespace UnityEngine
         internal static readonly List<GameObject> Objects = new List<GameObject>();
         private static readonly List<(Object target, float time)> destroyQueue = new List<(Object, float)>();
         private static int suspended;
+        // The game clock in double, as Unity keeps it (Time.timeAsDouble): a float sum of the
+        // frame times drifts.
+        private static double clock;
+
+        /// <summary>
+        /// The number of frames run since the scene was reset.
+        /// </summary>
+        internal static int Frame { get; private set; }
 
         internal static bool Suspended => suspended > 0;
 
         /// <summary>
-        /// Empties the scene and resets the clock (a new scene, or a new test).
+        /// Empties the scene (its objects get OnDisable and OnDestroy) and resets the clock (a new
+        /// scene, or a new test).
         /// </summary>
         public static void Reset()
         {
-            foreach (var go in Objects.ToList())
+            foreach (var go in Objects.Where(o => o.transform.parent == null).ToList())
             {
-                go.IsDestroyed = true;
+                DestroyNow(go);
             }
             Objects.Clear();
             destroyQueue.Clear();
             suspended = 0;
+            Frame = 0;
+            clock = 0;
             Time.time = 0f;
             Time.deltaTime = 0f;
         }
@@ -53,8 +64,10 @@ namespace UnityEngine
         /// </summary>
         public static void Step(float deltaTime)
         {
+            Frame++;
             Time.deltaTime = deltaTime;
-            Time.time += deltaTime;
+            clock += deltaTime;
+            Time.time = (float)clock;
             foreach (var behaviour in Behaviours())
             {
                 if (!behaviour.Started && behaviour.isActiveAndEnabled)
@@ -74,7 +87,8 @@ namespace UnityEngine
             {
                 foreach (var coroutine in behaviour.Coroutines.ToList())
                 {
-                    if (!coroutine.Done && coroutine.Ready && behaviour && behaviour.gameObject.activeInHierarchy)
+                    // A coroutine stepped this frame (started in Start or Update) goes on next frame.
+                    if (!coroutine.Done && coroutine.Ready && coroutine.LastStepFrame < Frame && behaviour && behaviour.gameObject.activeInHierarchy)
                     {
                         coroutine.Step();
                     }
@@ -127,7 +141,7 @@ namespace UnityEngine
         /// One line for an object: its name, position and what its components show (a colour only
         /// when it is not white).
         /// </summary>
-        public static string Describe(GameObject go)
+        private static string Describe(GameObject go)
         {
             var line = new StringBuilder($"{go.name} @({go.transform.position.x:0.#}, {go.transform.position.y:0.#})");
             foreach (var component in go.Components)

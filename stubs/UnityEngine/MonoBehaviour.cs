@@ -96,6 +96,11 @@ namespace UnityEngine
 
         public bool Done { get; private set; }
 
+        /// <summary>
+        /// The engine frame in which the routine last ran.
+        /// </summary>
+        internal int LastStepFrame { get; private set; }
+
         internal void Stop()
         {
             Done = true;
@@ -125,6 +130,7 @@ namespace UnityEngine
         /// </summary>
         internal void Step()
         {
+            LastStepFrame = Engine.Frame;
             while (!Done)
             {
                 var routine = routines.Peek();
@@ -179,8 +185,6 @@ namespace UnityEngine
     {
         public static float deltaTime { get; internal set; }
         public static float time { get; internal set; }
-        public static float unscaledDeltaTime => deltaTime;
-        public static float timeScale { get; set; } = 1f;
     }
 
     public static class Input

@@ -26,8 +26,6 @@ namespace UnityEngine
             set { SetParent(value, true); }
         }
 
-        public int childCount => children.Count;
-
         public Transform GetChild(int index)
         {
             return children[index];
