@@ -156,8 +156,8 @@ public class BuildingObjectController : MonoBehaviour
     }
 
     /// <summary>
-    /// The building leaves the slot and is destroyed at the end of the frame, so the job that
-    /// ended it still finishes on it.
+    /// The building leaves the slot, and GameManager's barns and trading posts with it; it is
+    /// destroyed at the end of the frame, so the job that ended it still finishes on it.
     /// </summary>
     private void RemoveBuilding()
     {
@@ -170,6 +170,8 @@ public class BuildingObjectController : MonoBehaviour
         building.PreSuccessDestroy -= OnBuildingPreSuccessDestroy;
         building.OnBuilt -= PutBuiltBuilding;
         BaseBuildingObject = null;
+        LocalSingletonBehaviour<GameManager>.I.BarnObjects.Remove(building as BarnObject);
+        LocalSingletonBehaviour<GameManager>.I.TradingPostObjects.Remove(building as TradingPostObject);
         Destroy(building.gameObject);
     }
 

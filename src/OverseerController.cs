@@ -245,11 +245,14 @@ public class OverseerController : LocalSingletonBehaviour<OverseerController>
 
         while (true)
         {
-            // Orders whose object is gone (cleared, replaced) are dropped.
-            foreach (var gone in Flags.Where(x => x.Object == null).ToList())
+            // Orders whose object is gone (cleared, replaced) or can no longer be used are dropped
+            // and give back what they took.
+            foreach (var gone in Flags.Where(x => x.Object == null || !x.Object.CanBeUsed()).ToList())
             {
                 Flags.Remove(gone);
                 RemoveObjectFlag(gone);
+                var taken = (gone.Action.NeedResources ?? new List<Resource>()).Select(x => new Resource(x.Type, x.Count)).ToList();
+                LocalSingletonBehaviour<GameManager>.I.AddResources(taken, true, null);
             }
             UpdateFlagNumbers();
 

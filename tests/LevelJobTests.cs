@@ -157,6 +157,16 @@ public class LevelJobTests
         AllHome(scene);
     }
 
+    [Fact]
+    public void TheOnlyBarnOffersNoBreakRightAfterItsUpgrade()
+    {
+        var scene = Play(5);
+        Order(scene, "barn", "act_build_barn02");
+        scene.Wait(15f);
+        Assert.Equal(2, Get<BarnObject>("barn").Upgrade);
+        Assert.DoesNotContain("act_break_building", Line(scene, "-- Action panel:"));
+    }
+
     [Theory]
     [InlineData("bakery", R.Flour, R.Bread)]
     [InlineData("mill", R.Wheat, R.Flour)]
@@ -218,6 +228,19 @@ public class LevelJobTests
             Assert.False(obstacle.CanSelect);
             Assert.Contains("PathBlocked=False", Line(scene, "  gem_mine ("));
         }
+        AllHome(scene);
+    }
+
+    [Fact]
+    public void AnOrderWhoseObstacleIsClearedBeforeItsTurnIsDroppedAndPaidBack()
+    {
+        var scene = Play(5);
+        int coins = Stock(R.Coin), scores = Game.Scores;
+        Order(scene, "bridge", "act_break_obst_bridge01");
+        Assert.True(scene.Pointer("click", "act_break_obst_bridge01"));
+        Assert.Equal(coins - 120, Stock(R.Coin));
+        scene.Wait(40f);
+        Assert.Equal((coins - 60, scores + 620), (Stock(R.Coin), Game.Scores));
         AllHome(scene);
     }
 
