@@ -283,6 +283,7 @@ public class LevelJobTests
         scene.Wait(10f);
         Assert.InRange(field.CurrentWater, 2, 4);
         Assert.NotNull(field.IdleProgress);
+        Assert.Contains("fillWaterEffect(Clone) x1", scene.Look());
         AllHome(scene);
     }
 

@@ -121,8 +121,12 @@ public class TutorialTests : IDisposable
         Click(scene, "place_1");
         Shows(scene, "hint_2_5", "ArrowUI Top");
         Click(scene, "act_build_mill01", 0.5f);
-        Shows(scene, "hint_2_6", "Arrow RightBot");
-        Click(scene, "mill");
+        Assert.DoesNotContain("Arrow", scene.Look());
+        scene.Wait(9.5f);
+        // The mill that the player built on place_1 (at (100, 200)) is the only one.
+        Shows(scene, "hint_2_6", "Arrow RightBot @(145, 185)");
+        Assert.Contains("objects: all but place_1;", scene.Look());
+        Click(scene, "place_1");
         Shows(scene, "hint_2_7", "ArrowUI Top");
         Click(scene, "act_work_mill01", 15f);
         Shows(scene, "hint_2_8", "Arrow LeftBot");
