@@ -251,8 +251,7 @@ public class OverseerController : LocalSingletonBehaviour<OverseerController>
             {
                 Flags.Remove(gone);
                 RemoveObjectFlag(gone);
-                var taken = (gone.Action.NeedResources ?? new List<Resource>()).Select(x => new Resource(x.Type, x.Count)).ToList();
-                LocalSingletonBehaviour<GameManager>.I.AddResources(taken, true, null);
+                LocalSingletonBehaviour<GameManager>.I.AddResources((gone.Action.NeedResources ?? new List<Resource>()).Clone(), true, null);
             }
             UpdateFlagNumbers();
 
