@@ -168,12 +168,6 @@ public abstract class BaseInObject : MonoBehaviour, IPointerClickHandler, IPoint
         {
             LocalSingletonBehaviour<GameManager>.I.OnResourcesChanged -= OnResourcesChanged;
             LocalSingletonBehaviour<GameManager>.I.LeaveLevel(this);
-            // A trading post joins the list as it gets its actions and never leaves it by itself
-            // (a barn does), so an upgraded or broken one leaves it here.
-            if (this is TradingPostObject tradingPost)
-            {
-                LocalSingletonBehaviour<GameManager>.I.TradingPostObjects.Remove(tradingPost);
-            }
         }
     }
 
