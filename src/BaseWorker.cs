@@ -612,6 +612,7 @@ public class BaseWorker : MonoBehaviour
 
 		LocalSingletonBehaviour<OverseerController>.I.RemoveMeFromOrder(Target);
 		Target.FreePoint(this.currentWorkPoint);
+		this.currentWorkPoint = null;
 
 		// FreeReady is shown only when nothing was collected; a full backpack goes straight to
 		// Returning.
@@ -737,7 +738,7 @@ public class BaseWorker : MonoBehaviour
 		if (this.Action != null && this.Action.WorkersVisible)
 		{
 			GlobalSingletonBehaviour<AudioWrapper>.I.PlaySfx("worker_cut");
-			OnBaseOneShotAnimationEvent(this.Action.ActionStage);
+			OnBaseOneShotAnimationEvent(BaseWorker.ActionStages.Cut);
 		}
 	}
 
@@ -746,7 +747,7 @@ public class BaseWorker : MonoBehaviour
 		if (this.Action != null && this.Action.WorkersVisible)
 		{
 			GlobalSingletonBehaviour<AudioWrapper>.I.PlaySfx("worker_mine");
-			OnBaseOneShotAnimationEvent(this.Action.ActionStage);
+			OnBaseOneShotAnimationEvent(BaseWorker.ActionStages.Mine);
 		}
 	}
 
@@ -755,7 +756,7 @@ public class BaseWorker : MonoBehaviour
 		if (this.Action != null && this.Action.WorkersVisible)
 		{
 			GlobalSingletonBehaviour<AudioWrapper>.I.PlaySfx("worker_build");
-			OnBaseOneShotAnimationEvent(this.Action.ActionStage);
+			OnBaseOneShotAnimationEvent(BaseWorker.ActionStages.Build);
 		}
 	}
 
@@ -763,7 +764,7 @@ public class BaseWorker : MonoBehaviour
 	{
 		if (this.Action != null && this.Action.WorkersVisible)
 		{
-			OnBaseOneShotAnimationEvent(this.Action.ActionStage);
+			OnBaseOneShotAnimationEvent(BaseWorker.ActionStages.Attack);
 		}
 	}
 

@@ -18,11 +18,11 @@ public class CostResourceComparer: IComparer<Resource>
         int x1 = LocalSingletonBehaviour<GameResourceManager>.I.GetCostOfResourceUnit(x);
         int y1 = LocalSingletonBehaviour<GameResourceManager>.I.GetCostOfResourceUnit(y);
             
-        // Any resource without a cost counts as equal to everything, so it does not move relative
-        // to others and the order is not a strict total one.
+        // A resource without a cost goes after every priced one, in either direction; those
+        // without a cost count as equal among themselves.
         if (x1 == 0 || y1 == 0)
         {
-            return 0;
+            return (x1 == 0).CompareTo(y1 == 0);
         }
             
         if (!Reverse)

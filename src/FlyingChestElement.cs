@@ -9,7 +9,7 @@ public class FlyingChestElement : MonoBehaviour
     public IEnumerator DoFly(Vector2 from, Transform to, Vector2 fromScale, Vector2 toScale)
     {
         // Equal ends would make distance zero, and the progress ratio divides by it.
-        if(to.position.Equals((Vector3)from))
+        if(((Vector2)to.position).Equals(from))
         {
             yield break;
         }

@@ -67,12 +67,13 @@ public class GamePlayBlockController : LocalSingletonBehaviour<GamePlayBlockCont
             return true;
         }
         // Buildings are matched through their controller. For a BuildingObject the result comes
-        // from blockedBuildings alone and blockedObjects is never consulted.
+        // from blockedBuildings alone and blockedObjects is never consulted; a BuildingPlace is
+        // matched both ways, since a filter blocks it through its controller.
         if (@object is BuildingObject)
         {
             return blockedBuildings.Contains((@object as BuildingObject).BuildingObjectController);
         }
-        if (blockedObjects.Contains(@object))
+        if (blockedObjects.Contains(@object) || (@object is BuildingPlace && blockedBuildings.Contains((@object as BuildingPlace).BuildingObjectController)))
         {
             return true;
         }

@@ -156,7 +156,7 @@ public class HouseObject : BuildingObject, IIdleProductionObject
     {
         TrySetActiveBuildEffect(action, true);
         
-        if (action is BreakTownHallAction)
+        if (action is BreakBuildingAction)
         {
             IsDestroying = true;
         }
@@ -241,7 +241,7 @@ public class HouseObject : BuildingObject, IIdleProductionObject
         {
             OnUpgrade(action.Key, Upgrade + 1);
         }
-        else if (action is BreakTownHallAction)
+        else if (action is BreakBuildingAction)
         {
             PreDestroyBuilding();
         }

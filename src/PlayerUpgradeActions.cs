@@ -41,14 +41,17 @@ public class UpgradeBuildingAction : BaseObjectAction
 	}
 
 	List<Resource> originalResource;
+	string originalKey;
 	public override List<Resource> NeedResources
 	{
 		get
 		{
-			// Cached at the first read, so after an upgrade a reused instance keeps the old
-			// level's cost even though Key has moved on.
-			if (originalResource == null)
+			// Cached per key, so a reused instance reads the new level's cost once Key moves on.
+			if (originalResource == null || originalKey != Key)
+			{
+				originalKey = Key;
 				originalResource = ConfigManager.Instance.GetPlayerAction(Key).NeedResources;
+			}
 			// Copy before discounting so the cached list is never changed.
 			List<Resource> res = ObjectCopier.Clone(originalResource);
 			foreach (var item in res) {

@@ -74,7 +74,8 @@ public class SlotTempGem : MonoBehaviour
 			yield return 0;
 		}
 
-		// Both loop exits land exactly on the target.
+		// Both loop exits land exactly on the target, at the target size.
 		transform.position = to;
+		transform.GetComponent<RectTransform>().sizeDelta = toScale;
 	}
 }

@@ -160,6 +160,8 @@ public class Tutorial03 : BaseTutorial
     private void OnChestArrivedHome(BaseInObject chest)
     {
         LocalSingletonBehaviour<OverseerController>.I.OnArriveHomeEvent -= OnChestArrivedHome;
+        // Arriving home first ends the chest step, so a later queuing must not hide this guide.
+        LocalSingletonBehaviour<OverseerController>.I.OnObjectAddedInOrder -= OnChestAddedInOrder;
 
         // Like the bush, the clover field is found by its desired position, and index 0 throws if
         // none is there.

@@ -74,6 +74,10 @@ public class RulesTests
         Game.HireWorker();
         Assert.Equal(5 * 4, hire.NeedResources.Single().Count);
         Assert.True(Game.RequiredResourcesExistMaxCharacters(List((R.Worker, 3))));
+
+        var byCost = List((R.Bread, 1), (R.Water, 1), (R.Wheat, 1));
+        byCost.Sort(new CostResourceComparer(false));
+        Assert.Equal(new[] { R.Wheat, R.Bread, R.Water }, byCost.Select(r => r.Type));
     }
 
     [Fact]
@@ -86,6 +90,8 @@ public class RulesTests
 
         var upgrade = Get<HouseObject>("house").UpgradeBuildingAction;
         Assert.Equal(50, upgrade.NeedResources.First(r => r.Type == R.Coin).Count);
+        upgrade.BuildingObject.Upgrade = 2;
+        Assert.Equal(80, upgrade.NeedResources.First(r => r.Type == R.Coin).Count);
         LevelScene.Set(GlobalSingletonBehaviour<GameBonusesManager>.I, "buildingCostBonus", 99.5f);
         Assert.Equal(new[] { 1, 1 }, upgrade.NeedResources.Select(r => r.Count));
     }

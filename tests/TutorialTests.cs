@@ -244,6 +244,10 @@ public class TutorialTests : IDisposable
         Click(scene, "VoidHightlightChecker");
         Assert.Null(Selected);
         Assert.False(Tutorial.IsRunning);
+
+        Block.BlockObject<BuildingPlace>("name:place_2");
+        scene.Pointer("click", "place_2");
+        Assert.Null(Selected);
     }
 
     /// <summary>
