@@ -74,7 +74,8 @@ public class FlyingChestElement : MonoBehaviour
             }
             yield return 0;
         }
-        // Every exit lands exactly on the target, whichever check ended the loop.
+        // Every exit lands exactly on the target, at the target size, whichever check ended the loop.
         transform.position = (Vector2)to.position;
+        transform.GetComponent<RectTransform>().sizeDelta = toScale;
     }
 }
