@@ -6,7 +6,7 @@ using Xunit;
 using R = Resource.Types;
 
 /// <summary>
-/// Issue 3's jobs, played through the start's scene (LevelScene) with clicks and waits.
+/// The level jobs, played through the start's scene (LevelScene) with clicks and waits.
 /// </summary>
 [Collection("Engine")]
 public class LevelJobTests

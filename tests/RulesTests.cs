@@ -6,7 +6,7 @@ using static LevelJobTests;
 using R = Resource.Types;
 
 /// <summary>
-/// The rules that issue 3's jobs rest on: paths and blocked nodes, the order queue, costs and
+/// The rules that the level jobs rest on: paths and blocked nodes, the order queue, costs and
 /// bonuses, and the storage capacity.
 /// </summary>
 [Collection("Engine")]

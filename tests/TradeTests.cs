@@ -5,7 +5,7 @@ using UnityEngine;
 using Xunit;
 
 /// <summary>
-/// Job 11: the trading post's sell panel, the market, the bank and the barns, run through the
+/// The trading post's sell panel, the market, the bank and the barns, run through the
 /// start's scene as a player runs them.
 /// </summary>
 [Collection("Engine")]
