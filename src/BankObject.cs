@@ -48,10 +48,7 @@ public class BankObject : BuildingObject, IStuckWithFullStorageObject
     {
         if (this.taskProgress == null)
         {
-            float workTime;
-            workTime = LocalSingletonBehaviour<GameManager>.I.GetFinishActionDurationWork(action.Duration);
-
-            this.taskProgress = new ObjectTaskProgress(action, 0f, workTime);
+            this.taskProgress = new ObjectTaskProgress(action, 0f, LocalSingletonBehaviour<GameManager>.I.GetFinishActionDurationWork(action.Duration));
             LocalSingletonBehaviour<GameGUIManager>.I.DoObjectProgress(this);
         }
     }
@@ -67,8 +64,7 @@ public class BankObject : BuildingObject, IStuckWithFullStorageObject
         }
 
         //берем в Work только если earir в этой постройке, иначе в ожидание
-        float durationWork;
-        durationWork = LocalSingletonBehaviour<GameManager>.I.GetFinishActionDurationWork(action.Duration);
+        float durationWork = LocalSingletonBehaviour<GameManager>.I.GetFinishActionDurationWork(action.Duration);
 
         var timer = durationWork;
         // Only the first sent worker drives the job and its result. Other workers wait out the

@@ -74,8 +74,7 @@ public class BuildingPlace : BaseInObject, ISelectableObject
         // pending.
         if (taskProgress == null)
         {
-            float num = LocalSingletonBehaviour<GameManager>.I.GetFinishActionDurationWork(action.Duration);
-            taskProgress = new ObjectTaskProgress(action, 0f, num);
+            taskProgress = new ObjectTaskProgress(action, 0f, LocalSingletonBehaviour<GameManager>.I.GetFinishActionDurationWork(action.Duration));
             LocalSingletonBehaviour<GameGUIManager>.I.DoObjectProgress(this);
         }
     }
@@ -148,8 +147,7 @@ public class BuildingPlace : BaseInObject, ISelectableObject
         if ((value && action is BuildObjectAction) || action is UpgradeBuildingAction || action is RepairBuildingAction)
         {
             BuildInstanceEffect.SetActive(value);
-            SpriteRenderer[] array = objectSpriteRenderers;
-            foreach (SpriteRenderer spriteRenderer in array)
+            foreach (SpriteRenderer spriteRenderer in objectSpriteRenderers)
             {
                 spriteRenderer.enabled = !value;
             }
@@ -157,10 +155,9 @@ public class BuildingPlace : BaseInObject, ISelectableObject
         else if (!value)
         {
             BuildInstanceEffect.SetActive(value);
-            SpriteRenderer[] array = objectSpriteRenderers;
-            foreach (SpriteRenderer spriteRenderer2 in array)
+            foreach (SpriteRenderer spriteRenderer in objectSpriteRenderers)
             {
-                spriteRenderer2.enabled = !value;
+                spriteRenderer.enabled = !value;
             }
         }
     }

@@ -148,8 +148,7 @@ public class CloverFieldObject : ProductionBuildingObject, IIdleProductionObject
         // pending.
         if (taskProgress == null)
         {
-            float num = LocalSingletonBehaviour<GameManager>.I.GetFinishActionDurationWork(action.Duration);
-            taskProgress = new ObjectTaskProgress(action, 0f, num);
+            taskProgress = new ObjectTaskProgress(action, 0f, LocalSingletonBehaviour<GameManager>.I.GetFinishActionDurationWork(action.Duration));
             LocalSingletonBehaviour<GameGUIManager>.I.DoObjectProgress(this);
         }
     }
@@ -326,8 +325,7 @@ public class CloverFieldObject : ProductionBuildingObject, IIdleProductionObject
 
     private void UpdateGrowingSprites()
     {
-        SpriteRenderer[] array = growingSpriteRenderers;
-        foreach (SpriteRenderer spriteRenderer in array)
+        foreach (SpriteRenderer spriteRenderer in growingSpriteRenderers)
         {
             spriteRenderer.sprite = GetGrowingSprite();
         }
@@ -337,7 +335,6 @@ public class CloverFieldObject : ProductionBuildingObject, IIdleProductionObject
     {
         // For example, 4 sprites, a duration of 10 and a timer of 5 give 5/10*3 = 1.5, which is
         // index 1. A timer of 10 gives index 3, the last sprite.
-        float num = growingTimeDown / growingDuration * (float)(growingStageSprites.Length - 1);
-        return growingStageSprites[Mathf.FloorToInt(num)];
+        return growingStageSprites[Mathf.FloorToInt(growingTimeDown / growingDuration * (growingStageSprites.Length - 1))];
     }
 }

@@ -101,7 +101,7 @@ public class BuildObjectAction : BaseObjectAction
 			foreach (var item in res) {
 				// The bonus is a percentage off: a count of 10 with a 25 bonus gives round(10 *
 				// 0.75) = 8 (7.5 rounds to the even 8).
-				int c = Mathf.RoundToInt((float)item.Count * (1f - (GlobalSingletonBehaviour<GameBonusesManager>.I.GetBuildingCostBonusValue()/100f)));
+				int c = Mathf.RoundToInt(item.Count * (1f - (GlobalSingletonBehaviour<GameBonusesManager>.I.GetBuildingCostBonusValue()/100f)));
 				// Keeps every cost at least 1, so even a 100 percent bonus still charges one unit.
 				c = Mathf.Clamp(c, 1, c);
 				item.Count = c;

@@ -56,7 +56,7 @@ public class UpgradeBuildingAction : BaseObjectAction
 			List<Resource> res = ObjectCopier.Clone(originalResource);
 			foreach (var item in res) {
 				// For example 40 with a 10 bonus gives round(40 * 0.9) = 36.
-				int c = Mathf.RoundToInt((float)item.Count * (1f - (GlobalSingletonBehaviour<GameBonusesManager>.I.GetBuildingCostBonusValue()/100f)));
+				int c = Mathf.RoundToInt(item.Count * (1f - (GlobalSingletonBehaviour<GameBonusesManager>.I.GetBuildingCostBonusValue()/100f)));
 				// Every cost is kept at a minimum of 1.
 				c = Mathf.Clamp(c, 1, c);
 				item.Count = c;

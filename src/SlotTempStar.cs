@@ -22,7 +22,6 @@ public class SlotTempStar : MonoBehaviour
 		Vector3 direction = to - from;
 		float full_distance = direction.magnitude;
 		direction.Normalize();
-		Vector3 direction_temp = direction;
 		
 		//perpendicular bisector
 		Vector3 perpendicular_bisector = Vector3.Cross((to - from).normalized, Vector3.forward) * (Vector3.Distance(from, to) * 0.5f);
@@ -35,7 +34,7 @@ public class SlotTempStar : MonoBehaviour
 		Vector3 middle_pnt = perpendicular_bisector + Vector3.Lerp(from, to, 0.5f);
 		
 		float curr_distance = 0;
-		Vector3 normalized_dist = Vector3.zero;
+		Vector3 move = Vector3.zero;
 		Vector3 new_pos = Vector3.zero;
 		
 		float maxDistanceError = Vector2.Distance(from, to) * 1.05f;
@@ -45,14 +44,11 @@ public class SlotTempStar : MonoBehaviour
             direction = to - from;
             full_distance = direction.magnitude;
             direction.Normalize();
-            direction_temp = direction;
             
-			normalized_dist = direction * speed * Time.deltaTime;
-			curr_distance += normalized_dist.magnitude;
+			move = direction * speed * Time.deltaTime;
+			curr_distance += move.magnitude;
 			new_pos = Utils.GetBezier2Point(from, middle_pnt, to, curr_distance / full_distance);
 
-			direction_temp = new_pos - transform.position;
-			direction_temp.Normalize();
 			transform.position = new_pos;
 			
 			// Close enough counts as arrival, since position only snaps to the target after the

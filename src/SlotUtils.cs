@@ -8,21 +8,21 @@ public static class SlotUtils
     /// </summary>
     public static float GetSlotPrizeValue(SlotPrizeType prizeType)
     {
-        int x = 0;
+        int tiers = 0;
         int prizeValue = GlobalSingletonBehaviour<UserData>.I.GetSlotPrizeValue(prizeType);
 		while(prizeValue > 0)
 		{
-			if(x >= 5)
+			if(tiers >= 5)
 				break;
 
-			if(prizeValue < (x + 3) * 3)
+			if(prizeValue < (tiers + 3) * 3)
 				break;
 
-			prizeValue -= (x + 3) * 3;
-			x++;
+			prizeValue -= (tiers + 3) * 3;
+			tiers++;
 		}
 
-        return (x * 5 + 100) * 1f / 100;
+        return (tiers * 5 + 100) / 100f;
     }
 
 }

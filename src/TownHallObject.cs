@@ -305,9 +305,8 @@ public class TownHallObject : BuildingObject, IOverseer
 
    private void OnStageChanged(BaseWorker worker)
    {
-      var stage = worker.Stage;
       // Only Free triggers removal; DestroyImmediate removes the object in the same frame.
-      if (stage == BaseWorker.Stages.Free)
+      if (worker.Stage == BaseWorker.Stages.Free)
       {
          LocalSingletonBehaviour<GameResourceManager>.I.Workers.Remove(worker);
          DestroyImmediate(worker.gameObject);
