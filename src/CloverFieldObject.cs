@@ -15,7 +15,7 @@ public class CloverFieldObject : ProductionBuildingObject, IIdleProductionObject
 
     private int currentWater;
     private HudBar idleWorkBar;
-    private float growingTimeDown;
+    private float growingTime;
     private List<BaseObjectAction> objectActions;
     private ObjectIdleProgress idleProgress;
     private WorkBuildingAction workAction;
@@ -39,12 +39,12 @@ public class CloverFieldObject : ProductionBuildingObject, IIdleProductionObject
         }
     }
 
-    private float GrowingTimeDown
+    private float GrowingTime
     {
-        get => growingTimeDown;
+        get => growingTime;
         set
         {
-            growingTimeDown = value;
+            growingTime = value;
             // Every change of the growth timer redraws the stage sprites.
             UpdateGrowingSprites();
         }
@@ -71,7 +71,7 @@ public class CloverFieldObject : ProductionBuildingObject, IIdleProductionObject
     /// Grown once the timer reaches growingDuration. The timer only rises in TimeChanged, while
     /// idleProgress is set.
     /// </summary>
-    public bool Growed => GrowingTimeDown >= growingDuration;
+    public bool Growed => GrowingTime >= growingDuration;
 
     public override List<BaseObjectAction> ObjectActions
     {
@@ -107,20 +107,20 @@ public class CloverFieldObject : ProductionBuildingObject, IIdleProductionObject
     {
         base.OnUpgradeAtGame();
         // After an upgrade the crop starts again from its first stage.
-        GrowingTimeDown = 0f;
+        GrowingTime = 0f;
     }
 
     public override void OnBuildedAtGame()
     {
         base.OnBuildedAtGame();
-        GrowingTimeDown = 0f;
+        GrowingTime = 0f;
     }
 
     public override void OnBuildedAtStart()
     {
         base.OnBuildedAtStart();
         // Fields present when the level starts begin fully grown and can be harvested at once.
-        GrowingTimeDown = growingDuration;
+        GrowingTime = growingDuration;
     }
 
     protected override IEnumerator DelayStart()
@@ -256,7 +256,7 @@ public class CloverFieldObject : ProductionBuildingObject, IIdleProductionObject
                     }
                 });
                 // The timer resets, and the next time tick spends one water to start a new crop.
-                GrowingTimeDown = 0f;
+                GrowingTime = 0f;
                 UpdateNoWaterIcon();
             }
         }
@@ -294,7 +294,7 @@ public class CloverFieldObject : ProductionBuildingObject, IIdleProductionObject
             {
                 // Progress starts from the current timer, so growth interrupted mid-way resumes
                 // from there.
-                idleProgress = new ObjectIdleProgress(Resource.Types.Water, GrowingTimeDown, growingDuration);
+                idleProgress = new ObjectIdleProgress(Resource.Types.Water, GrowingTime, growingDuration);
                 IdleWorkBar.gameObject.SetActive(value: true);
                 CurrentWater--;
                 LocalSingletonBehaviour<GameManager>.I.HandleObjectIdleWorkStart(this);
@@ -302,9 +302,9 @@ public class CloverFieldObject : ProductionBuildingObject, IIdleProductionObject
             if (idleProgress != null)
             {
                 // Growth advances by the frame delta; the time argument is not used.
-                GrowingTimeDown += Time.deltaTime;
-                idleProgress.Time = GrowingTimeDown;
-                IdleWorkBar.UpdateBar(null, idleProgress.Icon, GrowingTimeDown, growingDuration);
+                GrowingTime += Time.deltaTime;
+                idleProgress.Time = GrowingTime;
+                IdleWorkBar.UpdateBar(null, idleProgress.Icon, GrowingTime, growingDuration);
             }
         }
         else if (idleProgress != null)
@@ -335,6 +335,6 @@ public class CloverFieldObject : ProductionBuildingObject, IIdleProductionObject
     {
         // For example, 4 sprites, a duration of 10 and a timer of 5 give 5/10*3 = 1.5, which is
         // index 1. A timer of 10 gives index 3, the last sprite.
-        return growingStageSprites[Mathf.FloorToInt(growingTimeDown / growingDuration * (growingStageSprites.Length - 1))];
+        return growingStageSprites[Mathf.FloorToInt(growingTime / growingDuration * (growingStageSprites.Length - 1))];
     }
 }

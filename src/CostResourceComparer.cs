@@ -15,23 +15,23 @@ public class CostResourceComparer: IComparer<Resource>
     
     public int Compare(Resource x, Resource y)
     {
-        int x1 = LocalSingletonBehaviour<GameResourceManager>.I.GetCostOfResourceUnit(x);
-        int y1 = LocalSingletonBehaviour<GameResourceManager>.I.GetCostOfResourceUnit(y);
+        int xCost = LocalSingletonBehaviour<GameResourceManager>.I.GetCostOfResourceUnit(x);
+        int yCost = LocalSingletonBehaviour<GameResourceManager>.I.GetCostOfResourceUnit(y);
             
         // A resource without a cost goes after every priced one, in either direction; those
         // without a cost count as equal among themselves.
-        if (x1 == 0 || y1 == 0)
+        if (xCost == 0 || yCost == 0)
         {
-            return (x1 == 0).CompareTo(y1 == 0);
+            return (xCost == 0).CompareTo(yCost == 0);
         }
             
         if (!Reverse)
         {
-            return x1.CompareTo(y1);
+            return xCost.CompareTo(yCost);
         }
         else
         {
-            return y1.CompareTo(x1);
+            return yCost.CompareTo(xCost);
         }
     }
 }

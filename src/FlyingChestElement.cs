@@ -16,7 +16,7 @@ public class FlyingChestElement : MonoBehaviour
         Vector3 direction = ((Vector2)to.position - from);
         float distance = direction.magnitude;
         direction.Normalize();
-        Vector3 last_rotation = direction;
+        Vector3 moveDirection = direction;
         // The control point sits half the distance off the flight line. E.g. (0,0) to (200,0)
         // gives (0,-100), which is flipped to (0,100), so the middle is (100,100). Right-to-left
         // keeps (0,100), so the arc bulges the same side.
@@ -39,22 +39,22 @@ public class FlyingChestElement : MonoBehaviour
             direction = ((Vector2)to.position - from);
             distance = direction.magnitude;
             direction.Normalize();
-            last_rotation = direction;
+            moveDirection = direction;
             move = direction * speed * Time.deltaTime;
             curr_distance += move.magnitude;
             curr = Utils.GetBezier2Point(from, middle_pnt, (Vector2)to.position, curr_distance / distance);
             transform.GetComponent<RectTransform>().sizeDelta = Vector3.Lerp(fromScale, toScale, curr_distance / distance);
-            last_rotation = curr - transform.position;
-            last_rotation.Normalize();
+            moveDirection = curr - transform.position;
+            moveDirection.Normalize();
             transform.position = curr;
             bool horizontalOut = false;
             bool verticalOut = false;
             // Finishes once the chest has reached or passed the target on both axes.
-            if(last_rotation.x > 0 && curr.x >= to.position.x || last_rotation.x < 0 && curr.x <= to.position.x)
+            if(moveDirection.x > 0 && curr.x >= to.position.x || moveDirection.x < 0 && curr.x <= to.position.x)
             {
                 horizontalOut = true;
             }
-            if (last_rotation.y > 0 && curr.y >= to.position.y || last_rotation.y < 0 && curr.y <= to.position.y)
+            if (moveDirection.y > 0 && curr.y >= to.position.y || moveDirection.y < 0 && curr.y <= to.position.y)
             {
                 verticalOut = true;
             }

@@ -386,14 +386,14 @@ public class GamePlayBlockController : LocalSingletonBehaviour<GamePlayBlockCont
     private List<BuildingObjectController> FindBuildingWithFilter<T>(Dictionary<string, string> filter) where T : BaseInObject
     {
         var buildingControllers = new List<BuildingObjectController>();
-        foreach (var buliding in GameManager.I.BuildingObjectControllersObjects)
+        foreach (var buildingController in GameManager.I.BuildingObjectControllersObjects)
         {
             // A controller with a built object is typed by that object, otherwise by its place. A
             // controller with neither is never listed.
-            BaseInObject building = buliding.BaseBuildingObject;
+            BaseInObject building = buildingController.BaseBuildingObject;
             if (building == null)
             {
-                building = buliding.BuildingPlace;
+                building = buildingController.BuildingPlace;
             }
             if (building == null)
             {
@@ -406,12 +406,12 @@ public class GamePlayBlockController : LocalSingletonBehaviour<GamePlayBlockCont
                 {
                     if (building.gameObject.name.Contains(filter["name"]))
                     {
-                        buildingControllers.Add(buliding);
+                        buildingControllers.Add(buildingController);
                     }
                 }
                 else
                 {
-                    buildingControllers.Add(buliding);
+                    buildingControllers.Add(buildingController);
                 }
             }
         }

@@ -559,9 +559,9 @@ public class Tutorial01 : BaseTutorial
 
         HideArrows();
 
-        GamePlayBlockItemUI levelHealthUI = LocalSingletonBehaviour<GamePlayBlockController>.I.GetUIItems(GamePlayBlockItemUITypes.PanelLevelState)[0];
+        GamePlayBlockItemUI levelStateUI = LocalSingletonBehaviour<GamePlayBlockController>.I.GetUIItems(GamePlayBlockItemUITypes.PanelLevelState)[0];
         RectTransform arrow = GetFreeArrowUI();
-        arrow.position = levelHealthUI.GetComponent<RectTransform>().position;
+        arrow.position = levelStateUI.GetComponent<RectTransform>().position;
         MoveArrowUI(arrow, arrow.anchoredPosition, new Vector2(0.5f, 0.5f), new Vector2(0.5f, 0.5f), ArrowSide.LeftBot, 140f, 35f);
 
         // Timed hint shown for 5 seconds; the puzzle step waits 4 seconds before showing its own

@@ -288,17 +288,17 @@ public class Tutorial02 : BaseTutorial
         Vector2 desiredPosition = new Vector2(0f, -1000f);
         // The query string carries a desired position of (0, -1000) along with the item type when
         // looking up the sold-all button.
-        GamePlayBlockItemUI arrowUI0 = LocalSingletonBehaviour<GamePlayBlockController>.I.GetUIItems(GamePlayBlockItemUITypes.PanelSellItemSoldAllButton, $"desired_position:{desiredPosition.x};{desiredPosition.y}").First();
-        arrowUI0.Blocked = false;
+        GamePlayBlockItemUI soldAllButton = LocalSingletonBehaviour<GamePlayBlockController>.I.GetUIItems(GamePlayBlockItemUITypes.PanelSellItemSoldAllButton, $"desired_position:{desiredPosition.x};{desiredPosition.y}").First();
+        soldAllButton.Blocked = false;
         RectTransform arrowUI = GetFreeArrowUI();
-        arrowUI.position = arrowUI0.GetComponent<RectTransform>().position;
+        arrowUI.position = soldAllButton.GetComponent<RectTransform>().position;
         // The arrow starts on the sold-all button and moves 50 units down and 50 units left from
         // there in anchored space.
         MoveArrowUI(arrowUI, arrowUI.anchoredPosition - Vector2.up * 50f - Vector2.right * 50f, new Vector3(0.5f, 0.5f), new Vector2(0.5f, 0.5f), ArrowSide.Bot, 75f, 35f);
         // The hint sits 220 units below the arrow. For example, with the arrow at y = 100 the hint
         // offset is -120.
-        float num = arrowUI.anchoredPosition.y - 220f;
-        ShowHint(true, LocalizationManager.GetLocalizedString("hint_2_9"), new Vector2(0.475f, 0.5f), new Vector2(0.475f, 0.5f), num, null, false, 1f);
+        float hintOffsetY = arrowUI.anchoredPosition.y - 220f;
+        ShowHint(true, LocalizationManager.GetLocalizedString("hint_2_9"), new Vector2(0.475f, 0.5f), new Vector2(0.475f, 0.5f), hintOffsetY, null, false, 1f);
         // The observed event name matches this class's OnItemSell handler. StopObserveEvent in
         // that handler uses the same string, so both must be renamed together.
         StartObserveEvent("OnItemSell");
@@ -386,12 +386,12 @@ public class Tutorial02 : BaseTutorial
         Vector3 finalPosition = new Vector3(arrowUI1.anchoredPosition.x, 150f);
         MoveArrowUI(arrowUI1, finalPosition, new Vector3(0.5f, 0f), new Vector2(0.5f, 0f), ArrowSide.Top, 75f, 35f);
         ShowHint(false, LocalizationManager.GetLocalizedString("hint_2_11"), new Vector2(0.65f, 0.34f), new Vector2(0.65f, 0.34f), 0f, null, false, 1f);
-        LocalSingletonBehaviour<InteractObjectController>.I.OnActionClicked += OnWheatFieldWorkActionClicked;
+        LocalSingletonBehaviour<InteractObjectController>.I.OnActionClicked += OnWheatFieldUpgradeActionClicked;
     }
 
-    private void OnWheatFieldWorkActionClicked(BaseObjectAction action, BaseInObject @object)
+    private void OnWheatFieldUpgradeActionClicked(BaseObjectAction action, BaseInObject @object)
     {
-        LocalSingletonBehaviour<InteractObjectController>.I.OnActionClicked -= OnWheatFieldWorkActionClicked;
+        LocalSingletonBehaviour<InteractObjectController>.I.OnActionClicked -= OnWheatFieldUpgradeActionClicked;
         HideArrows();
         HideAllHints();
         StartCoroutine(IEShowFinalHint());
@@ -407,10 +407,10 @@ public class Tutorial02 : BaseTutorial
     private void ShowFinalHint()
     {
         GamePlayBlockItemUI levelUI = LocalSingletonBehaviour<GamePlayBlockController>.I.GetUIItems(GamePlayBlockItemUITypes.PanelLevelState).First();
-        RectTransform arrowUI0 = GetFreeArrowUI();
+        RectTransform arrowUI = GetFreeArrowUI();
         // The arrow is placed 15 world units left of the level panel's position.
-        arrowUI0.position = levelUI.GetComponent<RectTransform>().position + Vector3.left * 15f;
-        MoveArrowUI(arrowUI0, arrowUI0.anchoredPosition, new Vector3(0.5f, 0.5f), new Vector2(0.5f, 0.5f), ArrowSide.Bot, 195f, 35f);
+        arrowUI.position = levelUI.GetComponent<RectTransform>().position + Vector3.left * 15f;
+        MoveArrowUI(arrowUI, arrowUI.anchoredPosition, new Vector3(0.5f, 0.5f), new Vector2(0.5f, 0.5f), ArrowSide.Bot, 195f, 35f);
         // This hint is passed true and 3 s, which match the 3 s wait in IEWaitFinalHint before the
         // tutorial stops.
         ShowHint(true, LocalizationManager.GetLocalizedString("hint_2_12"), new Vector2(0.65f, 1f), new Vector2(0.65f, 1f), -430f, null, true, 3f);
@@ -448,6 +448,6 @@ public class Tutorial02 : BaseTutorial
         LocalSingletonBehaviour<RENDATIA_WindowManager>.I.GetWindow("PanelSell").GetComponent<PanelSell>().OnSold -= OnPanelSold;
         LocalSingletonBehaviour<InteractObjectController>.I.OnObjectSelected -= OnWheatFieldSelected;
         LocalSingletonBehaviour<GameGUIManager>.I.PanelActions.OnItemsUpdated -= DelayWheatFieldSelected;
-        LocalSingletonBehaviour<InteractObjectController>.I.OnActionClicked -= OnWheatFieldWorkActionClicked;
+        LocalSingletonBehaviour<InteractObjectController>.I.OnActionClicked -= OnWheatFieldUpgradeActionClicked;
     }
 }

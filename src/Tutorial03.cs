@@ -71,8 +71,8 @@ public class Tutorial03 : BaseTutorial
         RectTransform arrow = GetFreeArrowUI();
         arrow.position = workUI.GetComponent<RectTransform>().position;
         // Keeps the button's horizontal anchored position and fixes the arrow's height at 150.
-        Vector3 p1 = new Vector3(arrow.anchoredPosition.x, 150);
-        MoveArrowUI(arrow, p1, new Vector3(0.5f, 0), new Vector2(0.5f, 0), ArrowSide.Top, 75, 35);
+        Vector3 finalPosition = new Vector3(arrow.anchoredPosition.x, 150);
+        MoveArrowUI(arrow, finalPosition, new Vector3(0.5f, 0), new Vector2(0.5f, 0), ArrowSide.Top, 75, 35);
 
         ShowHint(false, LocalizationManager.GetLocalizedString("hint_3_" + 2), new Vector2(0.475f, 0.34f), new Vector2(0.475f, 0.34f), 0, null, false);
 
@@ -135,8 +135,8 @@ public class Tutorial03 : BaseTutorial
 
         RectTransform arrow = GetFreeArrowUI();
         arrow.position = workUI.GetComponent<RectTransform>().position;
-        Vector3 p1 = new Vector3(arrow.anchoredPosition.x, 150);
-        MoveArrowUI(arrow, p1, new Vector3(0.5f, 0), new Vector2(0.5f, 0), ArrowSide.Top, 75, 35);
+        Vector3 finalPosition = new Vector3(arrow.anchoredPosition.x, 150);
+        MoveArrowUI(arrow, finalPosition, new Vector3(0.5f, 0), new Vector2(0.5f, 0), ArrowSide.Top, 75, 35);
 
         ShowHint(false, LocalizationManager.GetLocalizedString("hint_3_" + 4), new Vector2(0.475f, 0.34f), new Vector2(0.475f, 0.34f), 0, null, false);
 
@@ -146,10 +146,7 @@ public class Tutorial03 : BaseTutorial
         LocalSingletonBehaviour<OverseerController>.I.OnArriveHomeEvent += OnChestArrivedHome;
     }
 
-    /// <summary>
-    /// The parameter holds the queued chest; its name comes from the bush step.
-    /// </summary>
-    private void OnChestAddedInOrder(BaseInObject dryBush)
+    private void OnChestAddedInOrder(BaseInObject chest)
     {
         LocalSingletonBehaviour<OverseerController>.I.OnObjectAddedInOrder -= OnChestAddedInOrder;
 
@@ -208,8 +205,8 @@ public class Tutorial03 : BaseTutorial
 
         RectTransform arrow = GetFreeArrowUI();
         arrow.position = rebuildUI.GetComponent<RectTransform>().position;
-        Vector3 p1 = new Vector3(arrow.anchoredPosition.x, 150);
-        MoveArrowUI(arrow, p1, new Vector3(0.5f, 0), new Vector2(0.5f, 0), ArrowSide.Top, 75, 35);
+        Vector3 finalPosition = new Vector3(arrow.anchoredPosition.x, 150);
+        MoveArrowUI(arrow, finalPosition, new Vector3(0.5f, 0), new Vector2(0.5f, 0), ArrowSide.Top, 75, 35);
 
         ShowHint(false, LocalizationManager.GetLocalizedString("hint_3_" + 6), new Vector2(0.75f, 0.34f), new Vector2(0.75f, 0.34f), 0, null, false);
 
@@ -245,8 +242,8 @@ public class Tutorial03 : BaseTutorial
 
         RectTransform arrow = GetFreeArrowUI();
         arrow.position = workUI.GetComponent<RectTransform>().position;
-        Vector3 p1 = new Vector3(arrow.anchoredPosition.x, 150);
-        MoveArrowUI(arrow, p1, new Vector3(0.5f, 0), new Vector2(0.5f, 0), ArrowSide.Top, 75, 35);
+        Vector3 finalPosition = new Vector3(arrow.anchoredPosition.x, 150);
+        MoveArrowUI(arrow, finalPosition, new Vector3(0.5f, 0), new Vector2(0.5f, 0), ArrowSide.Top, 75, 35);
 
         ShowHint(false, LocalizationManager.GetLocalizedString("hint_3_" + 7), new Vector2(0.475f, 0.34f), new Vector2(0.475f, 0.34f), 0, null, false);
 

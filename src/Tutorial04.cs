@@ -234,7 +234,7 @@ public class Tutorial04 : BaseTutorial
         LocalSingletonBehaviour<InteractObjectController>.I.OnActionClicked += OnTradingPostUpgradeActionClicked;
     }
 
-    void OnTradingPostUpgradeActionClicked(BaseObjectAction arg1, BaseInObject arg2)
+    void OnTradingPostUpgradeActionClicked(BaseObjectAction action, BaseInObject obj)
     {
         LocalSingletonBehaviour<InteractObjectController>.I.OnActionClicked -= OnTradingPostUpgradeActionClicked;
         HideArrows();
@@ -313,9 +313,9 @@ public class Tutorial04 : BaseTutorial
         MoveArrowUI(arrow1, arrow1.anchoredPosition - Vector2.up * 50f - Vector2.right * 50f, new Vector3(.5f, .5f), new Vector2(.5f, .5f), ArrowSide.Bot);
         
         // Places the hint 220 units below the arrow.
-        float ppPosY = arrow1.anchoredPosition.y - 220;
+        float hintOffsetY = arrow1.anchoredPosition.y - 220;
         
-        ShowHint(true, LocalizationManager.GetLocalizedString("hint_4_10"), new Vector2(0.475f, 0.5f), new Vector2(0.475f, 0.5f), ppPosY);
+        ShowHint(true, LocalizationManager.GetLocalizedString("hint_4_10"), new Vector2(0.475f, 0.5f), new Vector2(0.475f, 0.5f), hintOffsetY);
         
         StartObserveEvent("OnItemSell");
     }

@@ -19,7 +19,7 @@ public class WheatFieldObject : ProductionBuildingObject, IIdleProductionObject
 
     private int currentWater;
     private HudBar idleWorkBar;
-    private float growingTimeDown;
+    private float growingTime;
     private List<BaseObjectAction> objectActions;
     private ObjectIdleProgress idleProgress;
     private WorkBuildingAction workAction;
@@ -46,12 +46,12 @@ public class WheatFieldObject : ProductionBuildingObject, IIdleProductionObject
         }
     }
 
-    private float GrowingTimeDown
+    private float GrowingTime
     {
-        get => growingTimeDown;
+        get => growingTime;
         set
         {
-            growingTimeDown = value;
+            growingTime = value;
             // Every change of the growth timer redraws the stage sprites.
             UpdateGrowingSprites();
         }
@@ -78,7 +78,7 @@ public class WheatFieldObject : ProductionBuildingObject, IIdleProductionObject
     /// Grown once the timer reaches growingDuration. The timer only rises in TimeChanged, while
     /// idleProgress is set.
     /// </summary>
-    public bool Growed => GrowingTimeDown >= growingDuration;
+    public bool Growed => GrowingTime >= growingDuration;
 
     public override List<BaseObjectAction> ObjectActions
     {
@@ -117,20 +117,20 @@ public class WheatFieldObject : ProductionBuildingObject, IIdleProductionObject
     {
         base.OnUpgradeAtGame();
         // After an upgrade the crop starts again from its first stage.
-        GrowingTimeDown = 0f;
+        GrowingTime = 0f;
     }
 
     public override void OnBuildedAtGame()
     {
         base.OnBuildedAtGame();
-        GrowingTimeDown = 0f;
+        GrowingTime = 0f;
     }
 
     public override void OnBuildedAtStart()
     {
         base.OnBuildedAtStart();
         // Fields present when the level starts begin fully grown and can be harvested at once.
-        GrowingTimeDown = growingDuration;
+        GrowingTime = growingDuration;
     }
 
     protected override IEnumerator DelayStart()
@@ -266,7 +266,7 @@ public class WheatFieldObject : ProductionBuildingObject, IIdleProductionObject
                     }
                 });
                 // The timer resets, and the next time tick spends one water to start a new crop.
-                GrowingTimeDown = 0f;
+                GrowingTime = 0f;
                 UpdateNoWaterIcon();
                 NotificationCenter.DefaultCenter().PostNotification(this, "OnFieldHarvested");
             }
@@ -305,7 +305,7 @@ public class WheatFieldObject : ProductionBuildingObject, IIdleProductionObject
             {
                 // Progress starts from the current timer, so growth interrupted mid-way resumes
                 // from there.
-                idleProgress = new ObjectIdleProgress(Resource.Types.Water, GrowingTimeDown, growingDuration);
+                idleProgress = new ObjectIdleProgress(Resource.Types.Water, GrowingTime, growingDuration);
                 IdleWorkBar.gameObject.SetActive(value: true);
                 CurrentWater--;
                 LocalSingletonBehaviour<GameManager>.I.HandleObjectIdleWorkStart(this);
@@ -313,9 +313,9 @@ public class WheatFieldObject : ProductionBuildingObject, IIdleProductionObject
             if (idleProgress != null)
             {
                 // Growth advances by the frame delta; the time argument is not used.
-                GrowingTimeDown += Time.deltaTime;
-                idleProgress.Time = GrowingTimeDown;
-                IdleWorkBar.UpdateBar(null, idleProgress.Icon, GrowingTimeDown, growingDuration);
+                GrowingTime += Time.deltaTime;
+                idleProgress.Time = GrowingTime;
+                IdleWorkBar.UpdateBar(null, idleProgress.Icon, GrowingTime, growingDuration);
             }
         }
         else if (idleProgress != null)
@@ -346,6 +346,6 @@ public class WheatFieldObject : ProductionBuildingObject, IIdleProductionObject
     {
         // For example, 4 sprites, a duration of 10 and a timer of 5 give 5/10*3 = 1.5, which is
         // index 1. A timer of 10 gives index 3, the last sprite.
-        return growingStageSprites[Mathf.FloorToInt(growingTimeDown / growingDuration * (growingStageSprites.Length - 1))];
+        return growingStageSprites[Mathf.FloorToInt(growingTime / growingDuration * (growingStageSprites.Length - 1))];
     }
 }
